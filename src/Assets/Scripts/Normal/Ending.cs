@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Ending : MonoBehaviour
+{
+    public void GoMain()
+    {
+        SceneManager.LoadScene("Main");
+    }
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using DG.Tweening;
+using UnityEngine.SceneManagement;
+using GoogleMobileAds.Api;
+
+public class NormalTileButtonEffect : TileButtonEffect
+{
+    public override void TileButton()
+    {
+        SoundManager.Instance.PlaySFX("Button");
+        GameManager.Instance.imageKey = transform.parent.parent.parent.GetComponent<Popup>().key;
+        GameManager.Instance.gridIndex = transform.GetSiblingIndex();
+
+        GameManager.Instance.prevScene.allowSceneActivation = true;
+        GameManager.Instance.prevScene = null;
+    }
+}
