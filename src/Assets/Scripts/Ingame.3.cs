@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -498,7 +499,8 @@ public partial class Ingame : MonoBehaviour
 
         if (isComplete)
         {
-            if (imageInfo.gridByCellCount == Vector2.one)
+            if (SceneManager.GetActiveScene().name.Equals("HowTo")) { }
+            else if (imageInfo.gridByCellCount == Vector2.one)
             {
                 if (PlayerPrefs.HasKey(Singleton<GameManager>.Instance.imageKey))
                 {

@@ -7,13 +7,6 @@ using UnityEngine.EventSystems;
 using DG.Tweening;
 
 public partial class Ingame : MonoBehaviour {
-	enum MouseDirection { INIT, HORIZONTAL, VERTICAL }
-	struct DragMode {
-		public bool isMarkMode { get; set; }
-		public bool isOneColor { get; set; }
-		public int markMode { get; set; }
-	}
-
 	[Header("Board")]
 	[SerializeField] SpriteRenderer boardSpriteRenderer;
     [SerializeField] GameObject lineRenderer;
@@ -74,7 +67,7 @@ public partial class Ingame : MonoBehaviour {
 	DragMode dragMode;
 	char[] mapChecker;
 	Coroutine configChain;
-	MouseDirection mouseDirection = MouseDirection.INIT;
+	MouseDirection mouseDirection = MouseDirection.None;
 	bool isMultiTouch = false;
 
 	protected Vector2 safeAnchorMin;
@@ -207,7 +200,10 @@ public partial class Ingame : MonoBehaviour {
 		EventSystem.current.pixelDragThreshold = (int)(0.5f * Screen.dpi / 4.54f);
 
 		yield return null;
-		if (Singleton<GameManager>.Instance.category.Equals("10") || Singleton<GameManager>.Instance.category.Equals("15") || Singleton<GameManager>.Instance.category.Equals("20")) {//normalImage
+		if (SceneManager.GetActiveScene().name.Equals("HowTo")) {
+			Singleton<GameManager>.Instance.imageKey = "ClueImg";
+			imageInfo = Singleton<ImageInfoManager>.Instance.howToImageInfo;
+		} else if (Singleton<GameManager>.Instance.category.Equals("10") || Singleton<GameManager>.Instance.category.Equals("15") || Singleton<GameManager>.Instance.category.Equals("20")) {//normalImage
 			imageInfo = Singleton<ImageInfoManager>.Instance.normalImageInfoContainer[Singleton<GameManager>.Instance.imageKey];
 		} else {//bigImage
 			imageInfo = Singleton<ImageInfoManager>.Instance.bigImageInfoContainer[Singleton<GameManager>.Instance.imageKey];

@@ -8,7 +8,6 @@ using Random = UnityEngine.Random;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
-using UnityEngine.Purchasing;
 public partial class Ingame : MonoBehaviour
 {
     /// <summary>

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Linq;
 using static Declaration;
-using static PostScore;
 using System;
 using UnityEngine.UI;
-using GameAnalyticsSDK;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using Random = UnityEngine.Random;

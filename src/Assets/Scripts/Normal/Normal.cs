@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 using UnityEngine.UI.Extensions;
-using GoogleMobileAds.Api;
 
 public class Normal : UIManager
 {

@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using GoogleMobileAds.Api;
 
 public class NormalTileButtonEffect : TileButtonEffect
 {

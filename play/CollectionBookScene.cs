@@ -1,0 +1,7 @@
+namespace Play
+{
+    public static class CollectionBookScene
+    {
+        public static void Build() { }
+    }
+}

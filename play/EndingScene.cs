@@ -1,0 +1,7 @@
+namespace Play
+{
+    public static class EndingScene
+    {
+        public static void Build() { }
+    }
+}

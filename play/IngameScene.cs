@@ -1,0 +1,7 @@
+namespace Play
+{
+    public static class IngameScene
+    {
+        public static void Build() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Play
+{
+    public static class IntroScene
+    {
+        public static void Build() { }
+    }
+}

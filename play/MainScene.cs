@@ -1,0 +1,7 @@
+namespace Play
+{
+    public static class MainScene
+    {
+        public static void Build() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Play
+{
+    public static class NormalScene
+    {
+        public static void Build() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Play
+{
+    public static class StoryScene
+    {
+        public static void Build() { }
+    }
+}

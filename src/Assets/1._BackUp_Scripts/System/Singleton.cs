@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
+	private static T instance;
+
+	public static T Instance {
+		get {
+			if (instance == null) {
+				instance = FindObjectOfType<T>();
+				if (instance == null) {
+					instance = new GameObject(typeof(T).Name).AddComponent<T>();
+				}
+			}
+			return instance;
+		}
+	}
+
+	protected virtual void Awake() {
+		if (instance == null) {
+			instance = this as T;
+		}
+		else if (instance != this) {
+			Destroy(gameObject);
+			return;
+		}
+		DontDestroyOnLoad(gameObject);
+	}
+}
