@@ -1,6 +1,5 @@
 // The host: plays Sky Island from the Main scene, reading one command a line from standard input.
 using System;
-using System.IO;
 
 namespace Play
 {
@@ -8,8 +7,7 @@ namespace Play
     {
         public static void Main(string[] args)
         {
-            string resources = Path.Combine(AppContext.BaseDirectory, "Resources");
-            string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".skyisland");
+            string resources = null, save = null;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--resources") resources = args[i + 1];

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.SceneManagement
 {
@@ -93,6 +94,8 @@ namespace UnityEngine
             Input.up = new HashSet<KeyCode>(up ?? new KeyCode[0]);
             Input.touchList = touches ?? new Touch[0];
             pointerOverUI = overUI;
+            // As Unity's input module does: a press that is not over UI deselects the selected object.
+            if (!overUI && (Input.down.Contains(KeyCode.Mouse0) || Input.touchList.Any(t => t.phase == TouchPhase.Began))) EventSystem.Deselect();
         }
 
         public static void LoadFirstScene(string name) => Load(name);

@@ -68,6 +68,7 @@ namespace UnityEngine.EventSystems
 
         void OnEnable() => currentValue = this;
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        internal static void Deselect() { if (currentValue) currentValue.currentSelectedGameObject = null; }
         public bool IsPointerOverGameObject() => Host.pointerOverUI;
         public bool IsPointerOverGameObject(int pointerId) => Host.pointerOverUI;
     }
@@ -122,7 +123,15 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool isOnValue;
+        ToggleGroup groupValue;
 
+        public ToggleGroup group
+        {
+            get => groupValue;
+            set { groupValue?.toggles.Remove(this); groupValue = value; value?.toggles.Add(this); }
+        }
+
+        // In an active group, turning on turns the others off; the last one on stays on unless allowSwitchOff.
         public bool isOn
         {
             get => isOnValue;
@@ -130,12 +139,25 @@ namespace UnityEngine.UI
             {
                 if (isOnValue == value) return;
                 isOnValue = value;
-                onValueChanged.Invoke(value);
+                if (groupValue && groupValue.isActiveAndEnabled && isActiveAndEnabled && (value || (!groupValue.AnyTogglesOn() && !groupValue.allowSwitchOff)))
+                {
+                    isOnValue = true;
+                    groupValue.NotifyToggleOn(this);
+                }
+                if (isOnValue == value) onValueChanged.Invoke(value);
             }
         }
 
         public void SetIsOnWithoutNotify(bool value) => isOnValue = value;
         public virtual void OnPointerClick(PointerEventData eventData) { if (interactable && isActiveAndEnabled) isOn = !isOn; }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        public bool allowSwitchOff;
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
+        public void NotifyToggleOn(Toggle toggle) { foreach (var t in toggles.ToList()) if (t != toggle) t.isOn = false; }
     }
 
     public class Scrollbar : Selectable

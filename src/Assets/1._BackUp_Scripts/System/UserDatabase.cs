@@ -50,6 +50,7 @@ public class UserDatabase : Singleton<UserDatabase> {
 			UserData tempData = new UserData();
 			tempData.isAutoLogin = bool.Parse(jsonData["isAutoLogin"].ToString());
 			tempData.isHiddenOpen = jsonData["isHiddenOpen"].ToString();
+			tempData.isEnding = jsonData["isEnding"].ToString();
             tempData.no_ads = bool.Parse(jsonData["no_ads"].ToString());
 
 			foreach (KeyValuePair<string, JsonData> obj in jsonData["mapData"]) {

@@ -267,13 +267,13 @@ public class Complete : MonoBehaviour
                     enumerator.MoveNext();
                 }
                 while (int.Parse(enumerator.Current.Key) / 10 != check);
-                while (int.Parse(enumerator.Current.Key) / 10 == check)
+                while (enumerator.Current.Key != null && int.Parse(enumerator.Current.Key) / 10 == check)
                 {
                     keyList.Add(enumerator.Current.Key);
                     enumerator.MoveNext();
                 }
                 int find = keyList.IndexOf(Singleton<GameManager>.Instance.imageKey);
-                for (int i = 0; i < keyList.Count - 1; i++)
+                for (int i = 0; i < keyList.Count; i++)
                 {
                     if (find > keyList.Count - 1)
                     {

@@ -31,6 +31,7 @@ public class Popup : MonoBehaviour
             if (i < (int)imageInfo.gridByCellCount.x * (int)imageInfo.gridByCellCount.y)
             {
                 grid.GetChild(i).gameObject.SetActive(true);
+                grid.GetChild(i).GetChild(0).gameObject.SetActive(false);
 
                 if (UserDatabase.Instance.userData.mapData[key].completeDivision[i].Equals("0"))
                 {

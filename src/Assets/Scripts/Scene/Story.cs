@@ -174,7 +174,7 @@ public class Story : UIManager
                                 eff.GetComponent<Image>().DOFade(0.0f, 0.5f).OnComplete(() =>
                                 {
                                     if (Singleton<UserDatabase>.Instance.userData.isEnding.Equals("0") && Singleton<UserDatabase>.Instance.userData.mapData["40001"].isClear.Equals("1") &&
-                                        Singleton<UserDatabase>.Instance.userData.mapData["40002"].isClear.Equals("1") && Singleton<UserDatabase>.Instance.userData.mapData["40002"].isClear.Equals("1")) //엔딩
+                                        Singleton<UserDatabase>.Instance.userData.mapData["40002"].isClear.Equals("1") && Singleton<UserDatabase>.Instance.userData.mapData["40003"].isClear.Equals("1")) //엔딩
                                     {
                                         Singleton<UserDatabase>.Instance.userData.isEnding = "1";
                                         Singleton<GameManager>.Instance.prevScene = null;

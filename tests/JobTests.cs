@@ -1,0 +1,173 @@
+// One short test a job (../shared/JOBS.md), played through the host as a player plays it.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class JobTests
+    {
+        [Fact]
+        public void Job01_StartLoadsTheGameAtMainAndGoesToIntroOnTheFirstRun()
+        {
+            var game = Session.Start();
+            Assert.Contains("== Main", game.View());
+            Assert.Contains("BGM: MainBGM", game.View());
+            Assert.Equal(SystemLanguage.English, ImageInfoManager.Instance.language);
+            Assert.Contains("== Intro", game.Do("wait 2"));
+        }
+
+        [Fact]
+        public void Job02_IntroTellsTheStoryAndSkipGoesToMainThenToTheCollectionBook()
+        {
+            var game = Session.Start();
+            string intro = game.Do("wait 2");
+            Assert.Contains("Sky Island, the legendary island", intro);
+            Assert.Contains("Legends say", game.Do("wait 3"));
+            Assert.Contains("== Main", game.Do("press Intro.SkipButton"));
+            Assert.True(PlayerPrefs.HasKey("Intro"));
+            game.Do("press Main.CollectionBookButton");
+            game.Do("press CollectionBook.IntroButton");
+            Assert.Contains("== CollectionBook", game.Do("press Intro.SkipButton"));
+        }
+
+        [Fact]
+        public void Job03_MainMenuGoesToHowToFirstThenToTheChosenList()
+        {
+            var game = Session.Start("{\"Intro\":0}");
+            Assert.DoesNotContain("Main.StoryButton Explorer", game.View());
+            Assert.Contains("== HowTo", game.Do("press Main.NormalButton 15"));
+            Assert.Equal("15", GameManager.Instance.category);
+            game = Session.Start(Session.Seen);
+            Assert.Contains("== Story", game.Do("press Main.StoryButton Princess"));
+            Assert.Equal("Princess", GameManager.Instance.category);
+        }
+
+        [Fact]
+        public void Job04_OptionsMuteTheMusicAndSwitchTheLanguage()
+        {
+            var game = Session.Start(Session.Seen);
+            game.Do("press Main.OptionButton");
+            Assert.Contains("(muted)", game.Do("toggle BGM off"));
+            Assert.Equal(0, PlayerPrefs.GetInt("BGM"));
+            game.Do("toggle Korean on");
+            Assert.Equal(23, PlayerPrefs.GetInt("Language"));
+            Assert.Equal(SystemLanguage.Korean, ImageInfoManager.Instance.language);
+            Assert.Contains("== HowTo", game.Do("press ConfigPopup.HowToButton"));
+        }
+
+        [Fact]
+        public void Job05_ResetProgressUnclearsEverythingAndSavesIt()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Clear("1001", "10001_11", "20001_3");
+            UserDatabase.Instance.userData.isHiddenOpen = "1";
+            game.Do("press Main.OptionButton");
+            game.Do("press ConfigPopup.ResetGameButton");
+            game.Do("press ConfirmPopup.YesButton");
+            UserDatabase.Instance.LoadUserData();
+            var data = UserDatabase.Instance.userData;
+            Assert.Equal("0", data.mapData["1001"].isClear);
+            Assert.Equal("1111111111100011111111111", string.Concat(data.mapData["10001"].completeDivision));
+            Assert.Equal("0", data.mapData["20001"].completeDivision[3]);
+            Assert.Equal("0", data.isHiddenOpen);
+        }
+
+        [Fact]
+        public void Job06_NormalListShowsClearedPicturesAndPieceCounts()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Clear("1001", "1003_0");
+            string list = game.Do("press Main.NormalButton 10");
+            Assert.Contains("SizeText: 10 X 10", list);
+            Assert.Contains("Picture 1", list);
+            Assert.Contains("1 / 2", list);
+            Assert.Contains("== Main", game.Do("press UIManager.BackButton"));
+        }
+
+        [Fact]
+        public void Job07_PickingAPieceOfACutPictureOpensItOnTheBoard()
+        {
+            var game = Session.Start(Session.Seen);
+            game.Do("press Main.NormalButton 10");
+            game.Do("press Content.ContentButton 1003");
+            Assert.Contains("== Ingame", game.Do("press NormalTileButtonEffect.TileButton 1"));
+            Assert.Equal("1003", GameManager.Instance.imageKey);
+            Assert.Equal(1, GameManager.Instance.gridIndex);
+        }
+
+        [Fact]
+        public void Job08_StoryListShowsTheClearedStageAndItsStory()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Clear("10002");
+            game.Do("press Main.StoryButton King");
+            string page = game.Do("press Next");
+            Assert.Contains("stage 10002", page);
+            Assert.Contains("picture", page);
+            Assert.Contains("StoryTitle: King 2", page);
+            Assert.Contains("SizeText: 10 X 10", page);
+        }
+
+        [Fact]
+        public void Job09_PickingAStoryPieceOpensItAndRemembersThePage()
+        {
+            var game = Session.Start(Session.Seen);
+            game.Do("press Main.StoryButton King");
+            Assert.Contains("== Ingame", game.Do("press TileButtonEffect.TileButton 10001 12"));
+            Assert.Equal("10001", GameManager.Instance.imageKey);
+            Assert.Equal(12, GameManager.Instance.gridIndex);
+            Assert.Equal(0, PlayerPrefs.GetInt("KingcurPage"));
+        }
+
+        [Fact]
+        public void Job17_CollectionBookLightsClearedStoriesAndOpensOne()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Clear("10001");
+            string book = game.Do("press Main.CollectionBookButton");
+            Assert.Contains("King lit: 1", book);
+            Assert.DoesNotContain("Explorer", book);
+            string popup = game.Do("press CollectionBook.ContentButton King 1");
+            Assert.Contains("King 1", popup);
+            Assert.Contains("Picture: 10001", popup);
+        }
+
+        [Fact]
+        public void Job18_EndingComesAfterTheLastExplorerStageAndGoesBackToMain()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Clear("40001", "40002", "40003");
+            UserDatabase.Instance.userData.isHiddenOpen = "1";
+            GameManager.Instance.clearKeys.Add("40003");
+            game.Do("wait 2");
+            game.Do("press Main.StoryButton Explorer");
+            Assert.Contains("== Ending", game.Do("wait 3"));
+            Assert.Contains("== Main", game.Do("press Ending.GoMain"));
+        }
+
+        [Fact]
+        public void Job19_SaveDataIsEncryptedReadBackAndMergedFromTheCloud()
+        {
+            string save = Session.NewSaveFolder();
+            Session.Start(Session.Seen, save);
+            Session.Clear("1002");
+            Assert.DoesNotContain("mapData", File.ReadAllText(Path.Combine(save, "UserData.json")));
+            File.WriteAllText(Path.Combine(save, "Cloud.json"), File.ReadAllText(Path.Combine(save, "Cloud.json")).Replace("\"2001\":{\"completeDivision\":[],\"isClear\":\"0\"", "\"2001\":{\"completeDivision\":[],\"isClear\":\"1\""));
+            Session.Start(null, save);
+            Assert.Equal("1", UserDatabase.Instance.userData.mapData["1002"].isClear);
+            Assert.Equal("1", UserDatabase.Instance.userData.mapData["2001"].isClear);
+        }
+
+        [Fact]
+        public void Job20_SoundFollowsTheTogglesAcrossStarts()
+        {
+            string save = Session.NewSaveFolder();
+            var game = Session.Start(Session.Seen, save);
+            game.Do("press Main.OptionButton");
+            game.Do("toggle SFX off");
+            Assert.Contains("SFX: muted", Session.Start(null, save).View());
+            Assert.False(SoundManager.Instance.GetSFXOnOff());
+        }
+    }
+}
