@@ -102,14 +102,27 @@ namespace Play
             return null;
         }
 
+        // A drag moves the pointer through the way between, a frame per step, as a hand does.
         void Mouse(string action, float x, float y)
         {
             var position = new Vector3(x, y, 0);
             var key = new[] { KeyCode.Mouse0 };
-            if (action == "down") Host.SetInput(position, down: key, held: key);
-            else if (action == "up") Host.SetInput(position, up: key);
-            else Host.SetInput(position, held: key);
-            Host.Frame();
+            if (action == "drag")
+            {
+                Vector3 from = Input.mousePosition;
+                int steps = Math.Max(1, (int)Math.Ceiling((position - from).magnitude / 30));
+                for (int i = 0; i <= steps; i++)
+                {
+                    Host.SetInput(from + (position - from) * ((float)i / steps), held: key);
+                    Host.Frame();
+                }
+            }
+            else
+            {
+                if (action == "down") Host.SetInput(position, down: key, held: key);
+                else Host.SetInput(position, up: key);
+                Host.Frame();
+            }
             Host.SetInput(position);
         }
 

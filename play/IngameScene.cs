@@ -45,10 +45,11 @@ namespace Play
 
             // Masks: left of and above the board where the hints are, the corner, and below. Tags slide under the
             // corner and bottom ones (trigger colliders) when the zoomed board moves; at 1x none is under a mask.
-            var maskLeft = Mask("MaskLeft", board.transform, new Vector2(1, 0.5f), new Vector2(left, centre.y), new Vector2(3, 2 * half), false);
-            var maskTop = Mask("MaskTop", board.transform, new Vector2(0.5f, 0), new Vector2(centre.x, top), new Vector2(2 * half, 3), false);
-            var maskTopLeft = Mask("MaskTopLeft", board.transform, new Vector2(1, 0), new Vector2(left, top), new Vector2(3, 3), true);
-            var maskBottom = Mask("MaskBottom", board.transform, new Vector2(0.5f, 1), new Vector2(0, bottom), new Vector2(8, 5), true);
+            const float far = 20;
+            var maskLeft = Mask("MaskLeft", board.transform, new Vector2(1, 0.5f), new Vector2(left, centre.y), new Vector2(far, 2 * half), false);
+            var maskTop = Mask("MaskTop", board.transform, new Vector2(0.5f, 0), new Vector2(centre.x, top), new Vector2(2 * half, far), false);
+            var maskTopLeft = Mask("MaskTopLeft", board.transform, new Vector2(1, 0), new Vector2(left, top), new Vector2(far, far), true);
+            var maskBottom = Mask("MaskBottom", board.transform, new Vector2(0.5f, 1), new Vector2(0, bottom), new Vector2(2 * far, far), true);
 
             var areaCount = Kit.Obj("AreaCount", board.transform, false);
             Kit.Obj("Count", areaCount.transform).Add<TextMesh>();

@@ -499,7 +499,7 @@ public partial class Ingame : MonoBehaviour
 
         if (isComplete)
         {
-            if (SceneManager.GetActiveScene().name.Equals("HowTo")) { }
+            if (SceneManager.GetActiveScene().name.Equals("HowTo")) PlayerPrefs.DeleteKey(Singleton<GameManager>.Instance.imageKey);
             else if (imageInfo.gridByCellCount == Vector2.one)
             {
                 if (PlayerPrefs.HasKey(Singleton<GameManager>.Instance.imageKey))

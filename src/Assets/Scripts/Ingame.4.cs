@@ -153,7 +153,7 @@ public partial class Ingame : MonoBehaviour
             }
         }
         Singleton<GameManager>.Instance.prevScene = null;
-        SceneManager.LoadScene("Ingame");
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
     /* 컨트롤패드 조작 */

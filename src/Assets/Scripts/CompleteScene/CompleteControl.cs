@@ -172,7 +172,7 @@ public class Complete : MonoBehaviour
                         count += 1;
                     }
                 }
-                if (Singleton<GameManager>.Instance.imageKey.Equals("10001") || Singleton<GameManager>.Instance.imageKey.Equals("10006") || Singleton<GameManager>.Instance.imageKey.Equals("10011"))
+                if (Singleton<GameManager>.Instance.imageKey.Equals("10001"))
                 {
                     resultText.DOText(string.Format("{0} / 3", count - 22), 1f).SetDelay(0.5f);
                 }

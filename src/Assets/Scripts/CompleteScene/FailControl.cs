@@ -40,6 +40,6 @@ public class Fail : MonoBehaviour
         Singleton<SoundManager>.Instance.PlaySFX("Button");
 
         Singleton<GameManager>.Instance.prevScene = null;
-        SceneManager.LoadScene("Ingame");
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 } // Fail
