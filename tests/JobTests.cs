@@ -121,6 +121,100 @@ namespace Tests
         }
 
         [Fact]
+        public void Job10_SolvingAPuzzleFillsTheBoardSavesProgressAndRecordsTheClear()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Open(game, "1002");
+            Assert.Equal("#.........", Session.Board(Session.Tap(game, 0, 0))[0]);
+            Assert.StartsWith("1", PlayerPrefs.GetString("1002").Substring(90));
+            Session.Solve(game);
+            Assert.Contains("complete panel up", game.Do("wait 3"));
+            Assert.Equal("1", UserDatabase.Instance.userData.mapData["1002"].isClear);
+            Assert.False(PlayerPrefs.HasKey("1002"));
+        }
+
+        [Fact]
+        public void Job11_ControlPadMovesTheFocusAndFillsThere()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Open(game, "1002");
+            Assert.Contains("control pad on the left", game.Do("toggle Ingame.ControlPadToggle on"));
+            game.Do("pointer PadRight down");
+            Assert.Contains("focus: col 1 row 0", game.Do("pointer PadRight up"));
+            game.Do("pointer CheckToggle down");
+            Assert.Equal(".#........", Session.Board(game.Do("pointer CheckToggle up"))[0]);
+        }
+
+        [Fact]
+        public void Job12_PinchZoomsTheBoardAndTheMagnifierSelectsThroughItsGlass()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Open(game, "2001");
+            game.Do("touch 400 900 700 1100");
+            game.Do("touch 350 850 750 1150");
+            string zoomed = game.Do("touch 300 800 800 1200");
+            Assert.Contains("zoom ", zoomed);
+            Assert.Contains("guide numbers: 5 10", zoomed);
+            game.Do("touch");
+            Assert.Contains("magnifier over", game.Do("toggle Ingame.MagnifyToggle on"));
+        }
+
+        [Fact]
+        public void Job13_IngameOptionsOpenCloseResetAndGoBack()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Open(game, "1002");
+            Session.Tap(game, 0, 0);
+            Assert.Contains("options open", game.Do("toggle Ingame.ConfigToggle on"));
+            Assert.DoesNotContain("options open", game.Do("key Escape"));
+            game.Do("toggle Ingame.ConfigToggle on");
+            Assert.Equal("..........", Session.Board(game.Do("press Ingame.ResetButton"))[0]);
+            Assert.False(PlayerPrefs.HasKey("1002"));
+            game.Do("toggle Ingame.ConfigToggle on");
+            Assert.Contains("== Normal", game.Do("press Ingame.BackButton"));
+        }
+
+        [Fact]
+        public void Job14_CompleteShowsThePictureAndNextGoesToTheNextUnsolvedStage()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Open(game, "1001");
+            Session.Solve(game);
+            string complete = game.Do("wait 5");
+            Assert.Contains("Result: Picture 1", complete);
+            Assert.Contains("complete panel up: picture 10x10", complete);
+            game.Do("press Complete.NextButton");
+            Assert.Equal("1002", GameManager.Instance.imageKey);
+            Assert.Contains("== Ingame", game.View());
+        }
+
+        [Fact]
+        public void Job15_FailAfterTheLastHeartThenRetryOrList()
+        {
+            var game = Session.Start(Session.Seen);
+            Session.Open(game, "1002");
+            game.Do("toggle Ingame.LifeModeToggle on");
+            for (int col = 1; col < 10; col++) Session.Tap(game, col, 0);
+            Assert.Contains("Hearts: X 1", game.View());
+            Session.Tap(game, 2, 1);
+            Assert.Contains("fail panel up", game.Do("wait 2"));
+            string retry = game.Do("press Fail.RetryButton");
+            Assert.Contains("Hearts: X 10", retry);
+            Assert.Equal("..........", Session.Board(retry)[0]);
+        }
+
+        [Fact]
+        public void Job16_HowToPlaysTheCluePictureAndGoesOnToTheChosenList()
+        {
+            var game = Session.Start("{\"Intro\":0,\"Tutorial\":0}");
+            Assert.Contains("== HowTo", game.Do("press Main.NormalButton 10"));
+            Session.Solve(game);
+            Assert.Contains("Result: high heel", game.Do("wait 5"));
+            Assert.Contains("== Normal", game.Do("press Complete.ListButton"));
+            Assert.Equal(1, PlayerPrefs.GetInt("HowTo"));
+        }
+
+        [Fact]
         public void Job17_CollectionBookLightsClearedStoriesAndOpensOne()
         {
             var game = Session.Start(Session.Seen);
