@@ -124,7 +124,8 @@ namespace Tests
         public void Job10_SolvingAPuzzleFillsTheBoardSavesProgressAndRecordsTheClear()
         {
             var game = Session.Start(Session.Seen);
-            Session.Open(game, "1002");
+            Assert.Contains("  ..........  1\n  ..........  2\n", Session.Open(game, "1002"));
+            Assert.Contains("col 0: 10\n  col 1: 9\n", game.View());
             Assert.Equal("#.........", Session.Board(Session.Tap(game, 0, 0))[0]);
             Assert.StartsWith("1", PlayerPrefs.GetString("1002").Substring(90));
             Session.Solve(game);

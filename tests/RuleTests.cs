@@ -13,8 +13,7 @@ namespace Tests
         {
             var game = Session.Start("{\"Intro\":0,\"Tutorial\":0}");
             string view = game.Do("press Main.NormalButton 10");
-            Assert.Contains("  xxxxxxxxxx  *0*", view);
-            Assert.Contains("  x.........  2 4", view);
+            Assert.Contains("  xxxxxxxxxx  *0*\n  x.........  2\n  x.........  3\n  x.........  4\n  x.........  5\n  x.........  2 4\n  x.........  2 5\n", view);
             Assert.Contains("col 0: *0*", view);
             Assert.Contains("col 2: 6", view);
         }
