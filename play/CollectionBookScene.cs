@@ -11,8 +11,7 @@ namespace Play
 
         public static void Build()
         {
-            var uiCamera = MainScene.Cameras();
-            var scaler = MainScene.Canvas();
+            var scaler = Kit.Canvas(out var uiCamera);
             var ui = scaler.transform;
             var book = Kit.Obj("CollectionBook").Add<CollectionBook>(("uiCanvasScaler", scaler), ("topUserInterfases", new RectTransform[0]));
 

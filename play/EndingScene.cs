@@ -1,5 +1,4 @@
 // Builds the Ending scene: the closing message and the button back to Main.
-using UnityEngine;
 
 namespace Play
 {
@@ -7,8 +6,7 @@ namespace Play
     {
         public static void Build()
         {
-            MainScene.Cameras();
-            var ui = MainScene.Canvas().transform;
+            var ui = Kit.Canvas(out _).transform;
             var ending = Kit.Obj("Ending").Add<Ending>();
             Kit.Text("EndingText", ui, "The End");
             Kit.Button("GoMain", ui, "Ending.GoMain", ending.GoMain);

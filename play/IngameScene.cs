@@ -2,7 +2,6 @@
 // its hint tags, lines, focus, magnifier and masks, and the UI: options, check / X, control pad, Complete, Fail.
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Play
@@ -14,9 +13,8 @@ namespace Play
 
         public static void Build()
         {
-            Kit.Camera("Main Camera", true);
-            var uiCamera = Kit.Camera("UI Camera", false);
-            Kit.Obj("EventSystem").Add<EventSystem>();
+            var scaler = Kit.Canvas(out var uiCamera);
+            var canvas = scaler.gameObject;
             var ingame = Kit.Obj("Ingame").Add<Ingame>();
 
             // The board's place as the scene lays it out: 80% of the screen width, a bit above the centre.
@@ -62,10 +60,6 @@ namespace Play
             guideNumber.Add<TextMesh>();
             Host.MakePrefab(guideNumber);
 
-            // UI: a camera canvas whose pixels are the 1080x1920 reference.
-            var canvas = Kit.UI("Canvas");
-            canvas.transform.localScale = Vector3.one * PxToWorld;
-            var scaler = canvas.Add<CanvasScaler>();
             var boardPosOnUI = Kit.UI("BoardPosOnUI", canvas.transform).Rect();
             boardPosOnUI.anchoredPosition = BoardOnUI;
             var topBar = Kit.UI("TopBar", canvas.transform).Rect();

@@ -8,8 +8,7 @@ namespace Play
     {
         public static void Build()
         {
-            MainScene.Cameras();
-            var scaler = MainScene.Canvas();
+            var scaler = Kit.Canvas(out _);
             var ui = scaler.transform;
             var intro = Kit.Obj("Intro").Add<Intro>(("uiCanvasScaler", scaler), ("topUserInterfases", new RectTransform[0]));
             Kit.Set(intro, "orbTrans", Kit.Obj("Orb").transform);

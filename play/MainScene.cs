@@ -1,7 +1,6 @@
 // Builds the Main scene: the GameManager (the game's start), the title menu, the options and reset popups.
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Play
@@ -11,8 +10,7 @@ namespace Play
         public static void Build()
         {
             Kit.Obj("GameManager").Add<GameManager>();
-            Cameras();
-            var scaler = Canvas();
+            var scaler = Kit.Canvas(out _);
             var ui = scaler.transform;
             var main = Kit.Obj("Main").Add<Main>(("uiCanvasScaler", scaler), ("topUserInterfases", new RectTransform[0]));
 
@@ -145,22 +143,6 @@ namespace Play
             var sfx = sources.Where(s => !s.loop).ToList();
             bool sfxMuted = sfx.Count > 0 ? sfx.All(s => s.mute) : !sound.GetSFXOnOff();
             return $"  BGM: {(sound.IsPlayBGM("MainBGM") ? "MainBGM" : "none")}{(bgm != null && bgm.mute ? " (muted)" : "")}, SFX: {(sfxMuted ? "muted" : "on")}\n";
-        }
-
-        // The cameras and canvas every scene has; returns the UI camera.
-        public static Camera Cameras()
-        {
-            Kit.Camera("Main Camera", true);
-            return Kit.Camera("UI Camera", false);
-        }
-
-        public static CanvasScaler Canvas()
-        {
-            var canvas = Kit.UI("Canvas");
-            canvas.Rect().sizeDelta = new Vector2(1080, 1920);
-            canvas.transform.localScale = Vector3.one * (10f / 1920);
-            Kit.Obj("EventSystem").Add<EventSystem>();
-            return canvas.Add<CanvasScaler>();
         }
     }
 }

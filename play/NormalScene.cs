@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Text.Json;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -17,25 +15,6 @@ namespace Play
         static readonly string[] Tokens = { "1X1", "1X2", "1X3", "2X1", "2X2", "2X3", "3X1", "3X2" };
         const int MaxPieces = 6;
 
-        // The image table's entries of one container, in table order: key, grid (columns x rows), picture file.
-        public static List<(string key, int gridX, int gridY, string file)> Table(string container) =>
-            JsonDocument.Parse(Resources.Load<TextAsset>("ImageInfo").text).RootElement.EnumerateArray()
-                .Where(e => e.GetProperty("container").GetString() == container)
-                .Select(e => (e.GetProperty("key").GetString(), e.GetProperty("gridX").GetInt32(), e.GetProperty("gridY").GetInt32(), e.GetProperty("file").GetString()))
-                .ToList();
-
-        // What every UI scene has: both cameras, the event system, a canvas scaled to 1920 px across the camera.
-        public static Transform Canvas(out Camera uiCamera, out CanvasScaler scaler)
-        {
-            Kit.Camera("Main Camera", true);
-            uiCamera = Kit.Camera("UI Camera", false);
-            Kit.Obj("EventSystem").Add<EventSystem>();
-            var canvas = Kit.UI("Canvas");
-            canvas.transform.localScale = Vector3.one * (10f / 1920f);
-            scaler = canvas.Add<CanvasScaler>();
-            return canvas.transform;
-        }
-
         public static Transform PageList(Transform parent)
         {
             var list = Kit.UI("PageList", parent).transform;
@@ -45,7 +24,8 @@ namespace Play
 
         public static void Build()
         {
-            var canvas = Canvas(out var uiCamera, out var scaler);
+            var scaler = Kit.Canvas(out var uiCamera);
+            var canvas = scaler.transform;
             var normal = canvas.gameObject.AddComponent<Normal>();
             var stagePos = Kit.Obj("StagePos").transform;
             stagePos.position = new Vector3(0, 0.3f, 0);
@@ -57,7 +37,7 @@ namespace Play
             var on = Tokens.Select(t => Kit.Blank("NormalStage_on_" + t)).ToArray();
             var off = Tokens.Select(t => Kit.Blank("NormalStage_off_" + t)).ToArray();
 
-            var views = Table("normal").GroupBy(e => int.Parse(e.key) / 1000)
+            var views = ImageInfoManager.Instance.normalImageInfoContainer.GroupBy(e => int.Parse(e.Key) / 1000)
                 .Select(size => ScrollView(canvas, size.Key * 5 + 5, size.ToList(), on, prev, next, covered)).ToArray();
 
             var pageList = PageList(canvas);
@@ -81,17 +61,21 @@ namespace Play
         }
 
         // One size's scroll view: a page per group of keys with the same key / 10, each a deco image and its slots.
-        static RectTransform ScrollView(Transform canvas, int size, List<(string key, int gridX, int gridY, string file)> stages,
+        static RectTransform ScrollView(Transform canvas, int size, List<KeyValuePair<string, ImageInfo>> stages,
             Sprite[] on, Button prev, Button next, Func<bool> covered)
         {
             var view = Kit.UI($"StageScrollView {size}", canvas, false);
             view.Add<HorizontalScrollSnap>(("PrevButton", prev.gameObject), ("NextButton", next.gameObject));
             var pages = Kit.UI("Pages", view.transform).transform;
-            foreach (var group in stages.GroupBy(e => int.Parse(e.key) / 10))
+            foreach (var group in stages.GroupBy(e => int.Parse(e.Key) / 10))
             {
                 var page = Kit.UI("Page " + (pages.childCount + 1), pages).transform;
                 Kit.Image("Deco", page);
-                foreach (var stage in group) Slot(page, on[Array.IndexOf(Tokens, $"{stage.gridX}X{stage.gridY}")], stage.gridX * stage.gridY == 1, covered);
+                foreach (var stage in group)
+                {
+                    Vector2 grid = stage.Value.gridByCellCount;
+                    Slot(page, on[Array.IndexOf(Tokens, $"{grid.x}X{grid.y}")], grid == Vector2.one, covered);
+                }
             }
             return view.Rect();
         }

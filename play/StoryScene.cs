@@ -14,7 +14,8 @@ namespace Play
 
         public static void Build()
         {
-            var canvas = NormalScene.Canvas(out var uiCamera, out var scaler);
+            var scaler = Kit.Canvas(out var uiCamera);
+            var canvas = scaler.transform;
             var story = canvas.gameObject.AddComponent<Story>();
             var stagePos = Kit.Obj("StagePos").transform;
             stagePos.position = new Vector3(0, 0.3f, 0);
@@ -35,13 +36,13 @@ namespace Play
             var cover = Kit.Image("TileCover", canvas, null, false).gameObject;
             var tiles = Resources.LoadAll<Sprite>("Story_Map_Select_tiles");
 
-            var views = NormalScene.Table("big").GroupBy(e => int.Parse(e.key) / 10000).Select(character =>
+            var views = ImageInfoManager.Instance.bigImageInfoContainer.GroupBy(e => int.Parse(e.Key) / 10000).Select(character =>
             {
                 var view = Kit.UI("StageScrollView " + Characters[character.Key - 1], canvas, false);
                 var snap = view.Add<HorizontalScrollSnap>(("PrevButton", prev.gameObject), ("NextButton", next.gameObject));
                 snap.OnSelectionPageChangedEvent.AddListener(story.OnSelectionPageChangedEvent);
                 var pages = Kit.UI("Pages", view.transform).transform;
-                foreach (var stage in character) Page(pages, snap, Resources.Load<Sprite>(stage.file), tiles, eff, cover, covered);
+                foreach (var stage in character) Page(pages, snap, stage.Value.sprite, tiles, eff, cover, covered);
                 return view.Rect();
             }).ToArray();
 
