@@ -42,8 +42,6 @@ namespace UnityEngine
         internal string sceneName;
         public bool allowSceneActivation = true;
         public int priority;
-        public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
     }
 
 
@@ -84,7 +82,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => builders[name] = build;
         public static void SetScreen(int width, int height, float dpi) { Screen.width = width; Screen.height = height; Screen.dpi = dpi; }
-        public static void SetSystemLanguage(SystemLanguage language) => Application.systemLanguage = language;
 
         public static void SetInput(Vector3 mouse, KeyCode[] down = null, KeyCode[] held = null, KeyCode[] up = null, Touch[] touches = null, bool overUI = false)
         {
@@ -133,7 +130,7 @@ namespace UnityEngine
 
             var activated = SceneManager.pendingAsync.FirstOrDefault(op => op.allowSceneActivation);
             if (SceneManager.pendingLoad != null) Load(SceneManager.pendingLoad);
-            else if (activated != null) { activated.isDone = true; Load(activated.sceneName); }
+            else if (activated != null) Load(activated.sceneName);
         }
 
         public static void Run(float seconds)

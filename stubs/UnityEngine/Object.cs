@@ -290,7 +290,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
-        public void StopAllCoroutines() { foreach (var co in coroutines.Where(c => c.owner == this).ToList()) StopCoroutine(co); }
 
         internal static void StopAllFor(IEnumerable<GameObject> objects)
         {
@@ -316,7 +315,6 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => invokes.Add((this, methodName, Time.time + time));
-        public void CancelInvoke() => invokes.RemoveAll(i => i.target == this);
     }
 
     public class Transform : Component
@@ -332,7 +330,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
-        public void SetSiblingIndex(int index) { var list = parentValue.children; list.Remove(this); list.Insert(index, this); }
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
@@ -366,8 +363,6 @@ namespace UnityEngine
             set => localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value);
         }
 
-        public Vector3 eulerAngles { get => localEulerAngles; set => localEulerAngles = value; }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale;
@@ -380,7 +375,6 @@ namespace UnityEngine
             return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
         }
 
-        public void Translate(Vector3 translation) => position += translation;
         public void Translate(Vector2 translation) => position += (Vector3)translation;
 
         internal virtual void CopyTransform(Transform other)

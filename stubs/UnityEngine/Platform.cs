@@ -30,7 +30,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
-        public static Touch GetTouch(int index) => touchList[index];
     }
 
     public static class Screen

@@ -129,7 +129,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         internal readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-        public readonly List<string> triggers = new List<string>();
+        internal readonly List<string> triggers = new List<string>();
         public int GetInteger(string name) => integers.TryGetValue(name, out int v) ? v : 0;
         public void SetInteger(string name, int value) => integers[name] = value;
         public void SetTrigger(string name) => triggers.Add(name);
