@@ -35,9 +35,9 @@ namespace Play
             magnifier.transform.localScale = Vector3.zero;
             var magnifyCamera = magnifier.Add<Camera>(("orthographicSize", 1f));
             magnifier.Add<FollowingTarget2D>();
-            var glass = Drawn("Glass", magnifier.transform, Unit("glass", new Vector2(0.5f, 0.5f)));
+            var glass = Drawn("Glass", magnifier.transform, Kit.Blank("glass", 4, 4, null, 4));
             glass.transform.localPosition = new Vector3(0, 0, 10);
-            var handle = Drawn("Handle", glass.transform, Unit("handle", new Vector2(0.5f, 0.5f)));
+            var handle = Drawn("Handle", glass.transform, Kit.Blank("handle", 4, 4, null, 4));
             handle.transform.localPosition = new Vector3(0, -0.75f, 0);
             handle.transform.localScale = Vector3.one * 0.4f;
 
@@ -181,17 +181,10 @@ namespace Play
         static SpriteRenderer Drawn(string name, Transform parent, Sprite sprite = null) =>
             Kit.Obj(name, parent).Add<SpriteRenderer>(("sprite", sprite ?? Kit.Blank(name)));
 
-        // A one-unit sprite with the given pivot, so a mask's scale is its size from its pivot point.
-        static Sprite Unit(string name, Vector2 pivot)
-        {
-            var texture = new Texture2D(4, 4) { name = name };
-            texture.SetPixels(Enumerable.Repeat(new Color(0, 0, 0, 0), 16).ToArray());
-            return UnityEngine.Sprite.Create(texture, new UnityEngine.Rect(0, 0, 4, 4), pivot, 4);
-        }
-
+        // A mask is a one-unit sprite with the given pivot, so its scale is its size from that point.
         static SpriteRenderer Mask(string name, Transform parent, Vector2 pivot, Vector2 position, Vector2 size, bool hidesTags)
         {
-            var mask = Drawn(name, parent, Unit(name, pivot));
+            var mask = Drawn(name, parent, Kit.Blank(name, 4, 4, pivot, 4));
             mask.transform.localPosition = position;
             mask.transform.localScale = new Vector3(size.x, size.y, 1);
             if (hidesTags)

@@ -110,12 +110,12 @@ namespace Play
                 ("configBoard", board),
                 ("bgmToggle", Kit.Toggle("BGM", board, "BGM")),
                 ("sfxToggle", Kit.Toggle("SFX", board, "SFX")),
-                ("howToButton", Plain("HowTo", board)),
-                ("logInOutButton", Plain("LogInOut", board)),
+                ("howToButton", Kit.Button("HowTo", board, null)),
+                ("logInOutButton", Kit.Button("LogInOut", board, null)),
                 ("logInOutSprites", new[] { Kit.Blank("LogIn"), Kit.Blank("LogOut") }),
-                ("achieveButton", Plain("Achievement", board)),
-                ("resetGameButton", Plain("ResetGame", board)),
-                ("closeButton", Plain("Close", board)),
+                ("achieveButton", Kit.Button("Achievement", board, null)),
+                ("resetGameButton", Kit.Button("ResetGame", board, null)),
+                ("closeButton", Kit.Button("Close", board, null)),
                 ("confirmPopup", confirmObject));
             var group = Kit.UI("Languages", board).Add<ToggleGroup>();
             foreach (string language in languages)
@@ -125,14 +125,6 @@ namespace Play
                 Kit.Set(popup.GetComponent<ConfigPopup>(), language.ToLower() + "Toggle", toggle);
             }
             return popup.transform;
-        }
-
-        // A button whose listener the script adds itself: the host names it after that listener.
-        static Button Plain(string name, Transform parent)
-        {
-            var go = Kit.UI(name, parent);
-            go.Add<Image>();
-            return go.Add<Button>();
         }
 
         static string Sound()
