@@ -89,8 +89,7 @@ namespace Tests
         public void Job07_PickingAPieceOfACutPictureOpensItOnTheBoard()
         {
             var game = Session.Start(Session.Seen);
-            game.Do("press Main.NormalButton 10");
-            game.Do("press Content.ContentButton 1003");
+            Session.Open(game, "1003");
             Assert.Contains("== Ingame", game.Do("press NormalTileButtonEffect.TileButton 1"));
             Assert.Equal("1003", GameManager.Instance.imageKey);
             Assert.Equal(1, GameManager.Instance.gridIndex);

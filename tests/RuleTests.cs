@@ -153,8 +153,7 @@ namespace Tests
         public void APieceOfACutPictureCountsAsOneOfItsPieces()
         {
             var game = Session.Start(Session.Seen);
-            game.Do("press Main.NormalButton 10");
-            game.Do("press Content.ContentButton 1003");
+            Session.Open(game, "1003");
             game.Do("press NormalTileButtonEffect.TileButton 0");
             Session.Solve(game);
             Assert.Equal("0", UserDatabase.Instance.userData.mapData["1003"].isClear);
@@ -201,8 +200,7 @@ namespace Tests
         public void NextAfterAPieceGoesToTheNextPieceOfThePicture()
         {
             var game = Session.Start(Session.Seen);
-            game.Do("press Main.NormalButton 10");
-            game.Do("press Content.ContentButton 1003");
+            Session.Open(game, "1003");
             game.Do("press NormalTileButtonEffect.TileButton 0");
             Session.Solve(game);
             game.Do("wait 5");
