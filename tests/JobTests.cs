@@ -53,6 +53,9 @@ namespace Tests
             game.Do("toggle Korean on");
             Assert.Equal(23, PlayerPrefs.GetInt("Language"));
             Assert.Equal(SystemLanguage.Korean, ImageInfoManager.Instance.language);
+            game.Do("press ConfigPopup.LogOutButton");
+            game.Do("press ConfigPopup.LogInButton");
+            Assert.Contains("* achievements:", game.Do("press ConfigPopup.AchievementButton"));
             Assert.Contains("== HowTo", game.Do("press ConfigPopup.HowToButton"));
         }
 

@@ -186,6 +186,7 @@ public class ConfigPopup : MonoBehaviour
             logInOutButton.GetComponent<Image>().SetNativeSize();
             logInOutButton.onClick.RemoveAllListeners();
             logInOutButton.onClick.AddListener(LogOutButton);
+            achieveButton.interactable = true;
         });
     }
 
