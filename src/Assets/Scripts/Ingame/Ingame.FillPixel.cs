@@ -21,7 +21,7 @@ public partial class Ingame : MonoBehaviour
                     if (mapTexture2D.GetPixel((int)posIndex.x, (int)posIndex.y).a == imageInfo.blankAlphaValue
                         || mapTexture2D.GetPixel((int)posIndex.x, (int)posIndex.y) == (Color)imageInfo.blankColorValue)
                     {
-                        boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                        boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                         mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x] = '3';
                         --life;
                     }
@@ -33,19 +33,19 @@ public partial class Ingame : MonoBehaviour
                             {
                                 if (coloredPixels[i][0][435] == mapTexture2D.GetPixel((int)posIndex.x, (int)posIndex.y))
                                 {
-                                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
+                                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
                                     break;
                                 }
                             }
                         } else {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                         }
                         mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x] = '1';
                     }
                 }
                 else if (mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x].Equals('1'))
                 {
-                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                     mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x] = '0';
                 }
             }
@@ -62,7 +62,7 @@ public partial class Ingame : MonoBehaviour
                             {
                                 if (coloredPixels[i][0][435] == nonLifeModeTexture2D.GetPixel((int)posIndex.x, (int)initialMousePosOnBoard.y))
                                 {
-                                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
+                                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
                                     break;
                                 }
                             }
@@ -73,19 +73,19 @@ public partial class Ingame : MonoBehaviour
                             {
                                 if (coloredPixels[i][0][435] == mapTexture2D.GetPixel((int)posIndex.x, (int)posIndex.y))
                                 {
-                                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
+                                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
                                     break;
                                 }
                             }
                         }
                     } else {
-                        boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                        boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                     }
                     mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x] = '1';
                 }
                 else if (mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x].Equals('1'))
                 {
-                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                    boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                     mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x] = '0';
                 }
             }
@@ -104,7 +104,7 @@ public partial class Ingame : MonoBehaviour
                         if (mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y).a == imageInfo.blankAlphaValue
                             || mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y) == (Color)imageInfo.blankColorValue)
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '3';
                             --life;
                             noBlank = false;
@@ -118,12 +118,12 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             } else {
-                                boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                                boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                             }
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '1';
                             noBlank = false;
@@ -136,7 +136,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '0';
                         }
                     }
@@ -159,7 +159,7 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == nonLifeModeTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
@@ -170,14 +170,14 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             }
                         }
                         else {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                         }
                         
                         mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '1';
@@ -190,7 +190,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '0';
                         }
                     }
@@ -210,7 +210,7 @@ public partial class Ingame : MonoBehaviour
                         if (mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i).a == imageInfo.blankAlphaValue
                             || mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i) == (Color)imageInfo.blankColorValue)
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '3';
                             --life;
                             noBlank = false;
@@ -224,12 +224,12 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             } else {
-                                boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                                boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                             }
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '1';
                             noBlank = false;
@@ -242,7 +242,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '0';
                         }
                     }
@@ -265,7 +265,7 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == nonLifeModeTexture2D.GetPixel((int)initialMousePosOnBoard.x, i))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
@@ -276,13 +276,13 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             }
                         } else {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                         }
                         mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '1';
                         noBlank = false;
@@ -294,7 +294,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '0';
                         }
                     }
@@ -314,7 +314,7 @@ public partial class Ingame : MonoBehaviour
                         if (mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y).a == imageInfo.blankAlphaValue
                             || mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y) == (Color)imageInfo.blankColorValue)
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '3';
                             --life;
                             noBlank = false;
@@ -328,14 +328,14 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             }
                             else
                             {
-                                boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                                boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                             }
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '1';
                             noBlank = false;
@@ -348,7 +348,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '0';
                         }
                     }
@@ -371,7 +371,7 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == nonLifeModeTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
@@ -382,13 +382,13 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel(i, (int)initialMousePosOnBoard.y))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             }
                         } else {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                         }
                         mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '1';
                         noBlank = false;
@@ -400,7 +400,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + i] = '0';
                         }
                     }
@@ -420,7 +420,7 @@ public partial class Ingame : MonoBehaviour
                         if (mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i).a == imageInfo.blankAlphaValue
                             || mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i) == (Color)imageInfo.blankColorValue)
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '3';
                             --life;
                             noBlank = false;
@@ -434,14 +434,14 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             }
                             else
                             {
-                                boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                                boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                             }
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '1';
                             noBlank = false;
@@ -454,7 +454,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '0';
                         }
                     }
@@ -477,7 +477,7 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == nonLifeModeTexture2D.GetPixel((int)initialMousePosOnBoard.x, i))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
@@ -488,13 +488,13 @@ public partial class Ingame : MonoBehaviour
                                 {
                                     if (coloredPixels[j][0][435] == mapTexture2D.GetPixel((int)initialMousePosOnBoard.x, i))
                                     {
-                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
+                                        boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[j][Random.Range(0, coloredPixels[j].Count)]);
                                         break;
                                     }
                                 }
                             }
                         } else {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                         }
                         mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '1';
                         noBlank = false;
@@ -506,7 +506,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('1'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, i * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, i * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[i * imageInfo.size + (int)initialMousePosOnBoard.x] = '0';
                         }
                     }

@@ -12,12 +12,12 @@ public partial class Ingame : MonoBehaviour
         {
             if (mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x].Equals('0'))
             {
-                boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                 mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x] = '2';
             }
             else if (mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x].Equals('2'))
             {
-                boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplyer, (int)posIndex.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                boardSpriteRenderer.sprite.texture.SetPixels((int)posIndex.x * dpiMultiplier, (int)posIndex.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                 mapChecker[(int)posIndex.y * imageInfo.size + (int)posIndex.x] = '0';
             }
         }
@@ -41,7 +41,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x].Equals('2'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x] = '0';
                         }
                     }
@@ -52,7 +52,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x].Equals('0'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x] = '2';
                         }
                     }
@@ -76,7 +76,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('2'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x] = '0';
                         }
                     }
@@ -87,7 +87,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('0'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                             mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x] = '2';
                         }
                     }
@@ -111,7 +111,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x].Equals('2'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x] = '0';
                         }
                     }
@@ -122,7 +122,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x].Equals('0'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, (int)initialMousePosOnBoard.y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, (int)initialMousePosOnBoard.y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                             mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x] = '2';
                         }
                     }
@@ -146,7 +146,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('2'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, transparentColor);
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, transparentColor);
                             mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x] = '0';
                         }
                     }
@@ -157,7 +157,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('0'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels((int)initialMousePosOnBoard.x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                             mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x] = '2';
                         }
                     }
@@ -288,7 +288,7 @@ public partial class Ingame : MonoBehaviour
                         {
                             if (mapChecker[y * imageInfo.size + x].Equals('0'))
                             {
-                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                                 mapChecker[y * imageInfo.size + x] = '2';
                             }
                         }
@@ -420,7 +420,7 @@ public partial class Ingame : MonoBehaviour
                         {
                             if (mapChecker[y * imageInfo.size + x].Equals('0'))
                             {
-                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                                 mapChecker[y * imageInfo.size + x] = '2';
                             }
                         }
@@ -474,7 +474,7 @@ public partial class Ingame : MonoBehaviour
 
                         if (PlayerPrefs.GetInt("LifeMode") == 1)
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                             mapChecker[y * imageInfo.size + x] = '3';
                             life--;
                         }
@@ -563,12 +563,12 @@ public partial class Ingame : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("MapColor") == 0)
         {
-            StartCoroutine(FIllColor());
+            StartCoroutine(FillColor());
         }
         else complete.SetActive(true);
     }
 
-    IEnumerator FIllColor()
+    IEnumerator FillColor()
     {
         for (int y = mapTexture2D.height - 1; y >= 0; y--)
         {
@@ -580,7 +580,7 @@ public partial class Ingame : MonoBehaviour
                     {
                         if (coloredPixels[i][0][435] == mapTexture2D.GetPixel(x, y))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][Random.Range(0, coloredPixels[i].Count)]);
                             break;
                         }
                     }

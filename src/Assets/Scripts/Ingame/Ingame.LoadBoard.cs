@@ -36,7 +36,7 @@ public partial class Ingame : MonoBehaviour
                                         // Draw sprite, use color of answer map
                                         if (coloredPixels[i][0][435] == mapTexture2D.GetPixel(x, y))
                                         {
-                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
+                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
                                             break;
                                         }
                                     }
@@ -49,7 +49,7 @@ public partial class Ingame : MonoBehaviour
                                         // Draw sprite, use color of applied non life mode map
                                         if (coloredPixels[i][0][435] == nonLifeModeTexture2D.GetPixel(x, y))
                                         {
-                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
+                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
                                             break;
                                         }
                                     }
@@ -57,16 +57,16 @@ public partial class Ingame : MonoBehaviour
                             }
                             else
                             {
-                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                             }
                         }
                         else if (mapChecker[y * imageInfo.size + x].Equals('2'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                         }
                         else if (mapChecker[y * imageInfo.size + x].Equals('3'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                             life--;
                         }
                     }
@@ -101,7 +101,7 @@ public partial class Ingame : MonoBehaviour
                                         // Draw sprite, use color of answer map
                                         if (coloredPixels[i][0][435] == mapTexture2D.GetPixel(x, y))
                                         {
-                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
+                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
                                             break;
                                         }
                                     }
@@ -114,7 +114,7 @@ public partial class Ingame : MonoBehaviour
                                         // Draw sprite, use color of applied non life mode map
                                         if (coloredPixels[i][0][435] == nonLifeModeTexture2D.GetPixel(x, y))
                                         {
-                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
+                                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[i][UnityEngine.Random.Range(0, coloredPixels[i].Count)]);
                                             break;
                                         }
                                     }
@@ -122,16 +122,16 @@ public partial class Ingame : MonoBehaviour
                             }
                             else
                             {
-                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[Random.Range(0, 4)]);
+                                boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[Random.Range(0, 4)]);
                             }
                         }
                         else if (mapChecker[y * imageInfo.size + x].Equals('2'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                         }
                         else if (mapChecker[y * imageInfo.size + x].Equals('3'))
                         {
-                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, failTexture2D.GetPixels());
+                            boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, failTexture2D.GetPixels());
                             life--;
                         }
                     }
@@ -187,7 +187,7 @@ public partial class Ingame : MonoBehaviour
                         // Make 4 maps, which have same color but each pixel have different pattern
                         for (int i = 0; i < patternTexture2D.Count; i++)
                         {
-                            Color[] tempColor = new Color[dpiMultiplyer * dpiMultiplyer];
+                            Color[] tempColor = new Color[dpiMultiplier * dpiMultiplier];
                             for (int j = 0; j < tempColor.Length; j++)
                             {
                                 if (patternTexture2D[i].GetPixel(j % 30, j / 30).a == 0)
@@ -220,14 +220,14 @@ public partial class Ingame : MonoBehaviour
             }
         }
         nonLifeModeTexture2D.Apply();
-        transparentColor = new Color[dpiMultiplyer * dpiMultiplyer];
-        for (int i = 0; i < dpiMultiplyer * dpiMultiplyer; i++)
+        transparentColor = new Color[dpiMultiplier * dpiMultiplier];
+        for (int i = 0; i < dpiMultiplier * dpiMultiplier; i++)
         {
             transparentColor[i] = new Color(0, 0, 0, 0);
         }
         for (int i = 0; i < patternTexture2D.Count; i++)
         {
-            Color[] tempColor = new Color[dpiMultiplyer * dpiMultiplyer];
+            Color[] tempColor = new Color[dpiMultiplier * dpiMultiplier];
             for (int j = 0; j < tempColor.Length; j++)
             {
                 if (patternTexture2D[i].GetPixel(j % 30, j / 30).a == 0)
@@ -255,7 +255,7 @@ public partial class Ingame : MonoBehaviour
     void DrawLine()
     {
         // Draw normal line
-        horizontalLine.GetComponent<LineRenderer>().widthMultiplier = 1.5f / lineWidthMultiplyer * (Camera.main.orthographicSize / standardCameraSize);
+        horizontalLine.GetComponent<LineRenderer>().widthMultiplier = 1.5f / lineWidthMultiplier * (Camera.main.orthographicSize / standardCameraSize);
         horizontalLine.GetComponent<LineRenderer>().positionCount = (imageInfo.size + 1) * 2;
         for (int i = 0; i < imageInfo.size + 1; i++)
         {
@@ -271,7 +271,7 @@ public partial class Ingame : MonoBehaviour
             }
         }
         // Draw thick lines
-        horizontalThickLine.GetComponent<LineRenderer>().widthMultiplier = 2f / lineWidthMultiplyer * (Camera.main.orthographicSize / standardCameraSize);
+        horizontalThickLine.GetComponent<LineRenderer>().widthMultiplier = 2f / lineWidthMultiplier * (Camera.main.orthographicSize / standardCameraSize);
         horizontalThickLine.GetComponent<LineRenderer>().positionCount = (imageInfo.size / 5 - 1) * 2;
         for (int i = 0; i < imageInfo.size / 5 - 1; i++)
         {
@@ -288,7 +288,7 @@ public partial class Ingame : MonoBehaviour
         }
 
 
-        verticalLine.GetComponent<LineRenderer>().widthMultiplier = 1.5f / lineWidthMultiplyer * (Camera.main.orthographicSize / standardCameraSize);
+        verticalLine.GetComponent<LineRenderer>().widthMultiplier = 1.5f / lineWidthMultiplier * (Camera.main.orthographicSize / standardCameraSize);
         verticalLine.GetComponent<LineRenderer>().positionCount = (imageInfo.size + 1) * 2;
         for (int i = 0; i < imageInfo.size + 1; i++)
         {
@@ -303,7 +303,7 @@ public partial class Ingame : MonoBehaviour
                 verticalLine.GetComponent<LineRenderer>().SetPosition(i * 2, new Vector3(boardSpriteRenderer.bounds.min.x + i * ((boardSpriteRenderer.bounds.max.x - boardSpriteRenderer.bounds.min.x) / imageInfo.size), boardSpriteRenderer.bounds.max.y));
             }
         }
-        verticalThickLine.GetComponent<LineRenderer>().widthMultiplier = 2f / lineWidthMultiplyer * (Camera.main.orthographicSize / standardCameraSize);
+        verticalThickLine.GetComponent<LineRenderer>().widthMultiplier = 2f / lineWidthMultiplier * (Camera.main.orthographicSize / standardCameraSize);
         verticalThickLine.GetComponent<LineRenderer>().positionCount = (imageInfo.size / 5 - 1) * 2;
         for (int i = 0; i < imageInfo.size / 5 - 1; i++)
         {
@@ -318,7 +318,7 @@ public partial class Ingame : MonoBehaviour
                 verticalThickLine.GetComponent<LineRenderer>().SetPosition(i * 2, new Vector3(boardSpriteRenderer.bounds.min.x + (i + 1) * 5 * ((boardSpriteRenderer.bounds.max.x - boardSpriteRenderer.bounds.min.x) / imageInfo.size), boardSpriteRenderer.bounds.max.y));
             }
         }
-        outLine.GetComponent<LineRenderer>().widthMultiplier = 2f / lineWidthMultiplyer * (Camera.main.orthographicSize / standardCameraSize);
+        outLine.GetComponent<LineRenderer>().widthMultiplier = 2f / lineWidthMultiplier * (Camera.main.orthographicSize / standardCameraSize);
         outLine.GetComponent<LineRenderer>().positionCount = 5;
         outLine.GetComponent<LineRenderer>().SetPosition(0, new Vector3(boardSpriteRenderer.bounds.min.x, boardSpriteRenderer.bounds.min.y));
         outLine.GetComponent<LineRenderer>().SetPosition(1, new Vector3(boardSpriteRenderer.bounds.min.x, boardSpriteRenderer.bounds.max.y));
@@ -331,7 +331,7 @@ public partial class Ingame : MonoBehaviour
     {
         // Set board 
         board.gameObject.SetActive(true);
-        Texture2D boardTexture2D = new Texture2D(imageInfo.size * dpiMultiplyer, imageInfo.size * dpiMultiplyer);
+        Texture2D boardTexture2D = new Texture2D(imageInfo.size * dpiMultiplier, imageInfo.size * dpiMultiplier);
         boardTexture2D.filterMode = FilterMode.Bilinear;
         for (int x = 0; x < boardTexture2D.width; x++)
         {
@@ -342,9 +342,9 @@ public partial class Ingame : MonoBehaviour
         }
         boardTexture2D.Apply();
 
-        boardSpriteRenderer.sprite = Sprite.Create(boardTexture2D, new Rect(0, 0, imageInfo.size * dpiMultiplyer, imageInfo.size * dpiMultiplyer), new Vector2(0.5f, 0.5f), imageInfo.size * dpiMultiplyer / (Camera.main.orthographicSize * ((float)Screen.width / (float)Screen.height) * 2 * 0.8f));
-        boardFrame.localScale = new Vector3((imageInfo.size * dpiMultiplyer) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), (imageInfo.size * dpiMultiplyer) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), 1);
-        backBoard.localScale = new Vector3((imageInfo.size * dpiMultiplyer) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), (imageInfo.size * dpiMultiplyer) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), 1);
+        boardSpriteRenderer.sprite = Sprite.Create(boardTexture2D, new Rect(0, 0, imageInfo.size * dpiMultiplier, imageInfo.size * dpiMultiplier), new Vector2(0.5f, 0.5f), imageInfo.size * dpiMultiplier / (Camera.main.orthographicSize * ((float)Screen.width / (float)Screen.height) * 2 * 0.8f));
+        boardFrame.localScale = new Vector3((imageInfo.size * dpiMultiplier) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), (imageInfo.size * dpiMultiplier) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), 1);
+        backBoard.localScale = new Vector3((imageInfo.size * dpiMultiplier) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), (imageInfo.size * dpiMultiplier) / (boardSpriteRenderer.sprite.pixelsPerUnit * 5.2f), 1);
         ResetBoardPos();
 
         delX = (boardSpriteRenderer.bounds.max.x - boardSpriteRenderer.bounds.min.x) / imageInfo.size;
@@ -393,7 +393,7 @@ public partial class Ingame : MonoBehaviour
                     tempHorizontalTag.transform.GetChild(0).GetComponent<TextMesh>().text += "<Color=#56463CFF>0</Color>";
                     for (int x = 0; x < mapTexture2D.width; x++)
                     {
-                        boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                        boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                         mapChecker[y * imageInfo.size + x] = '2';
                     }
                 }
@@ -447,7 +447,7 @@ public partial class Ingame : MonoBehaviour
                     tempVerticalTag.transform.GetChild(0).GetComponent<TextMesh>().text += "<Color=#56463CFF>0</Color>";
                     for (int y = mapTexture2D.height - 1; y >= 0; y--)
                     {
-                        boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplyer, y * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, xTexture2D.GetPixels());
+                        boardSpriteRenderer.sprite.texture.SetPixels(x * dpiMultiplier, y * dpiMultiplier, dpiMultiplier, dpiMultiplier, xTexture2D.GetPixels());
                         mapChecker[y * imageInfo.size + x] = '2';
                     }
                 }

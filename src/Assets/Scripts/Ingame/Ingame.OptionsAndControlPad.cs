@@ -88,7 +88,7 @@ public partial class Ingame : MonoBehaviour
                         {
                             if (coloredPixels[k][0][435] == mapTexture2D.GetPixel(i, j))
                             {
-                                boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, j * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, coloredPixels[k][UnityEngine.Random.Range(0, coloredPixels[k].Count)]);
+                                boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, j * dpiMultiplier, dpiMultiplier, dpiMultiplier, coloredPixels[k][UnityEngine.Random.Range(0, coloredPixels[k].Count)]);
                                 break;
                             }
                         }
@@ -104,7 +104,7 @@ public partial class Ingame : MonoBehaviour
                 {
                     if (mapChecker[j * imageInfo.size + i].Equals('1'))
                     {
-                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplyer, j * dpiMultiplyer, dpiMultiplyer, dpiMultiplyer, oneColors[UnityEngine.Random.Range(0, 4)]);
+                        boardSpriteRenderer.sprite.texture.SetPixels(i * dpiMultiplier, j * dpiMultiplier, dpiMultiplier, dpiMultiplier, oneColors[UnityEngine.Random.Range(0, 4)]);
                     }
                 }
             }

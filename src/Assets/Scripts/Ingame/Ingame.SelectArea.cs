@@ -35,7 +35,7 @@ public partial class Ingame : MonoBehaviour
         {
             if (magnifyingHanddleSpriteRenderer.bounds.Contains(mousePos))
             {
-                isMagnifyHanddleTouch = true;
+                isMagnifyHandleTouch = true;
                 initialMousePosOnBoard = GetMousePosOnBoard(magnifyCamera.transform.position);
             }
         }

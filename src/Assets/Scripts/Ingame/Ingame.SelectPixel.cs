@@ -34,7 +34,7 @@ public partial class Ingame : MonoBehaviour
                         Touch[] touches = Input.touches;
 
                         // Resize picture
-                        if (initTouchDist != 0 && Mathf.Abs(Vector2.Distance(touches[0].position, touches[1].position) - initTouchDist) > scaleThreadHold)
+                        if (initTouchDist != 0 && Mathf.Abs(Vector2.Distance(touches[0].position, touches[1].position) - initTouchDist) > scaleThreshold)
                         {
 
                             // Zoom tutorial step 0
@@ -374,7 +374,7 @@ public partial class Ingame : MonoBehaviour
                                     prevMousePosOnBoard = point;
 
                                 }
-                                else if (isMagnifyHanddleTouch)
+                                else if (isMagnifyHandleTouch)
                                 {
 
                                     Vector2 point = GetMagnifyPosOnBoard();
@@ -519,10 +519,10 @@ public partial class Ingame : MonoBehaviour
                                     }
 
                                 }
-                                else if (isMagnifyHanddleTouch)
+                                else if (isMagnifyHandleTouch)
                                 {
 
-                                    isMagnifyHanddleTouch = false;
+                                    isMagnifyHandleTouch = false;
 
                                     // Camera to area and magnify glass to double touch area
                                     initialMousePosOnBoard = GetMousePosOnBoard(magnifyCamera.transform.position);
@@ -731,7 +731,7 @@ public partial class Ingame : MonoBehaviour
                                         prevMousePosOnBoard = point;
 
                                     }
-                                    else if (isMagnifyHanddleTouch)
+                                    else if (isMagnifyHandleTouch)
                                     {
 
                                         Vector2 point = GetMagnifyPosOnBoard();
@@ -863,10 +863,10 @@ public partial class Ingame : MonoBehaviour
                                                 new Vector3(boardSpriteRenderer.bounds.min.x + delX * point.x + delX * 0.5f, boardSpriteRenderer.bounds.min.y + delY * point.y + delY * 0.5f, magnifyCamera.transform.localPosition.z);
 
                                     }
-                                    else if (isMagnifyHanddleTouch)
+                                    else if (isMagnifyHandleTouch)
                                     {
 
-                                        isMagnifyHanddleTouch = false;
+                                        isMagnifyHandleTouch = false;
 
                                         // Camera to area and magnify glass to double touch area
                                         initialMousePosOnBoard = GetMousePosOnBoard(magnifyCamera.transform.position);
@@ -1128,7 +1128,7 @@ public partial class Ingame : MonoBehaviour
 
                                         Vector2 dragPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-                                        if (Vector2.Distance(dragPos, initialMousePos) > moveThreadHold)
+                                        if (Vector2.Distance(dragPos, initialMousePos) > moveThreshold)
                                         {
 
                                             // Init Drag, Board move
@@ -1184,8 +1184,8 @@ public partial class Ingame : MonoBehaviour
 
                                             Vector2 dragPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-                                            // Init Threahold
-                                            if (Vector2.Distance(dragPos, initialMousePos) > moveThreadHold)
+                                            // Init Threshold
+                                            if (Vector2.Distance(dragPos, initialMousePos) > moveThreshold)
                                             {
 
                                                 // Zoom tutorial step 1
@@ -1701,7 +1701,7 @@ public partial class Ingame : MonoBehaviour
 
                                             Vector2 dragPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-                                            if (Vector2.Distance(dragPos, initialMousePos) > moveThreadHold)
+                                            if (Vector2.Distance(dragPos, initialMousePos) > moveThreshold)
                                             {
 
                                                 // Init Drag, Board move
@@ -1750,8 +1750,8 @@ public partial class Ingame : MonoBehaviour
 
                                                 Vector2 dragPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-                                                // Init Threahold
-                                                if (Vector2.Distance(dragPos, initialMousePos) > moveThreadHold)
+                                                // Init Threshold
+                                                if (Vector2.Distance(dragPos, initialMousePos) > moveThreshold)
                                                 {
 
                                                     // Zoom tutorial step 1

@@ -41,8 +41,8 @@ public partial class Ingame : MonoBehaviour {
     GameObject outLine;
     Color[] transparentColor;
     Texture2D horizontalFocusLine, verticalFocusLine;
-    float lineWidthMultiplyer = 120f;
-    int dpiMultiplyer = 30;
+    float lineWidthMultiplier = 120f;
+    int dpiMultiplier = 30;
     float delX, delY;
 	float standardCameraSize = 5.0f;
     Texture2D areaTexture2D;
@@ -51,12 +51,12 @@ public partial class Ingame : MonoBehaviour {
     List<Color[]> oneColors = new List<Color[]>();
     List<TextMesh> horizontalNumbers = new List<TextMesh>();
     List<TextMesh> verticalNumbers = new List<TextMesh>();
-	bool isMagnifyGlassTouch = false, isMagnifyHanddleTouch = false;
+	bool isMagnifyGlassTouch = false, isMagnifyHandleTouch = false;
 	Vector2 initialMousePosOnBoard = new Vector2(-1, -1), initialMousePos = new Vector2(-1, -1), prevMousePosOnBoard = new Vector2(-1, -1);
 	float initTouchDist = 0;
 	Vector2[] initTouchVector = { Vector2.zero, Vector2.zero };
-	float scaleThreadHold = 10;
-    float moveThreadHold = 0.1f;
+	float scaleThreshold = 10;
+    float moveThreshold = 0.1f;
 	Vector2 leftTop = new Vector2(0, 0), rightBottom = new Vector2(10, -10);
 	List<TextMesh> horizontalGuideNumber = new List<TextMesh>();
 	List<TextMesh> verticalGuideNumber = new List<TextMesh>();
@@ -247,7 +247,7 @@ public partial class Ingame : MonoBehaviour {
 
 		DrawLine();
 
-		horizontalFocusLine = new Texture2D(imageInfo.size * dpiMultiplyer, dpiMultiplyer);
+		horizontalFocusLine = new Texture2D(imageInfo.size * dpiMultiplier, dpiMultiplier);
 		horizontalFocusLine.filterMode = FilterMode.Point;
 		for (int i = 0; i < horizontalFocusLine.width; i++) {
 			for (int j = 0; j < horizontalFocusLine.height; j++) {
@@ -260,7 +260,7 @@ public partial class Ingame : MonoBehaviour {
 				new Rect(0, 0, horizontalFocusLine.width, horizontalFocusLine.height), new Vector2(0.5f, 0.5f), boardSpriteRenderer.sprite.pixelsPerUnit);
 		horizontalFocusLineSpriteRenderer.enabled = false;
 
-		verticalFocusLine = new Texture2D(dpiMultiplyer, imageInfo.size * dpiMultiplyer);
+		verticalFocusLine = new Texture2D(dpiMultiplier, imageInfo.size * dpiMultiplier);
 		verticalFocusLine.filterMode = FilterMode.Point;
 		for (int i = 0; i < verticalFocusLine.width; i++) {
 			for (int j = 0; j < verticalFocusLine.height; j++) {
@@ -273,7 +273,7 @@ public partial class Ingame : MonoBehaviour {
 				new Rect(0, 0, verticalFocusLine.width, verticalFocusLine.height), new Vector2(0.5f, 0.5f), boardSpriteRenderer.sprite.pixelsPerUnit);
 		verticalFocusLineSpriteRenderer.enabled = false;
 
-        areaTexture2D = new Texture2D(dpiMultiplyer, dpiMultiplyer);
+        areaTexture2D = new Texture2D(dpiMultiplier, dpiMultiplier);
         areaTexture2D.filterMode = FilterMode.Point;
 		for (int i = 0; i < areaTexture2D.width; i++) {
 			for (int j = 0; j < areaTexture2D.height; j++) {
@@ -284,13 +284,13 @@ public partial class Ingame : MonoBehaviour {
 
 		focusAreaSpriteRenderer.sprite = 
 			Sprite.Create(areaTexture2D, 
-				new Rect(0, 0, dpiMultiplyer, dpiMultiplyer), 
+				new Rect(0, 0, dpiMultiplier, dpiMultiplier), 
 				new Vector2(0.5f, 0.5f), 
 				boardSpriteRenderer.sprite.pixelsPerUnit);
 		focusAreaSpriteRenderer.enabled = false;
 
 		areaOutLine = Instantiate(lineRenderer, board);
-		areaOutLine.GetComponent<LineRenderer>().widthMultiplier = 3 / lineWidthMultiplyer * (Camera.main.orthographicSize / standardCameraSize);
+		areaOutLine.GetComponent<LineRenderer>().widthMultiplier = 3 / lineWidthMultiplier * (Camera.main.orthographicSize / standardCameraSize);
 		areaOutLine.GetComponent<LineRenderer>().sortingOrder = 9;
 		areaOutLine.GetComponent<LineRenderer>().startColor = Color.white;
 		areaOutLine.GetComponent<LineRenderer>().endColor = Color.white;
