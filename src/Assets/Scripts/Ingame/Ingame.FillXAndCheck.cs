@@ -25,17 +25,17 @@ public partial class Ingame : MonoBehaviour
         {
             if (mouseDirection == MouseDirection.Left)
             {
-                bool isAvailable = true;
+                bool noBlank = true;
                 for (int x = ((int)posIndex.x == -100 ? 0 : (int)posIndex.x); x <= initialMousePosOnBoard.x; x++)
                 {
                     if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x].Equals('0'))
                     {
-                        isAvailable = false;
+                        noBlank = false;
                         break;
                     }
                 }
 
-                if (isAvailable)
+                if (noBlank)
                 {
                     for (int x = ((int)posIndex.x == -100 ? 0 : (int)posIndex.x); x <= initialMousePosOnBoard.x; x++)
                     {
@@ -60,17 +60,17 @@ public partial class Ingame : MonoBehaviour
             }
             else if (mouseDirection == MouseDirection.Up)
             {
-                bool isAvailable = true;
+                bool noBlank = true;
                 for (int y = (int)initialMousePosOnBoard.y; y <= (posIndex.y == 100 ? imageInfo.size - 1 : posIndex.y); y++)
                 {
                     if (mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('0'))
                     {
-                        isAvailable = false;
+                        noBlank = false;
                         break;
                     }
                 }
 
-                if (isAvailable)
+                if (noBlank)
                 {
                     for (int y = (int)initialMousePosOnBoard.y; y <= (posIndex.y == 100 ? imageInfo.size - 1 : posIndex.y); y++)
                     {
@@ -95,17 +95,17 @@ public partial class Ingame : MonoBehaviour
             }
             else if (mouseDirection == MouseDirection.Right)
             {
-                bool isAvailable = true;
+                bool noBlank = true;
                 for (int x = (int)initialMousePosOnBoard.x; x <= (posIndex.x == 100 ? imageInfo.size - 1 : posIndex.x); x++)
                 {
                     if (mapChecker[(int)initialMousePosOnBoard.y * imageInfo.size + x].Equals('0'))
                     {
-                        isAvailable = false;
+                        noBlank = false;
                         break;
                     }
                 }
 
-                if (isAvailable)
+                if (noBlank)
                 {
                     for (int x = (int)initialMousePosOnBoard.x; x <= (posIndex.x == 100 ? imageInfo.size - 1 : posIndex.x); x++)
                     {
@@ -130,17 +130,17 @@ public partial class Ingame : MonoBehaviour
             }
             else if (mouseDirection == MouseDirection.Down)
             {
-                bool isAvailable = true;
+                bool noBlank = true;
                 for (int y = ((int)posIndex.y == -100 ? 0 : (int)posIndex.y); y <= initialMousePosOnBoard.y; y++)
                 {
                     if (mapChecker[y * imageInfo.size + (int)initialMousePosOnBoard.x].Equals('0'))
                     {
-                        isAvailable = false;
+                        noBlank = false;
                         break;
                     }
                 }
 
-                if (isAvailable)
+                if (noBlank)
                 {
                     for (int y = ((int)posIndex.y == -100 ? 0 : (int)posIndex.y); y <= initialMousePosOnBoard.y; y++)
                     {

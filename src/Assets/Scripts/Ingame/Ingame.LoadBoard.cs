@@ -190,13 +190,13 @@ public partial class Ingame : MonoBehaviour
                             Color[] tempColor = new Color[dpiMultiplier * dpiMultiplier];
                             for (int j = 0; j < tempColor.Length; j++)
                             {
-                                if (patternTexture2D[i].GetPixel(j % 30, j / 30).a == 0)
+                                if (patternTexture2D[i].GetPixel(j % dpiMultiplier, j / dpiMultiplier).a == 0)
                                 {
                                     tempColor[j] = mapTexture2D.GetPixel(x, y);
                                 }
                                 else
                                 {
-                                    Color colTemp = Color.Lerp(mapTexture2D.GetPixel(x, y), patternTexture2D[i].GetPixel(j % 30, j / 30), patternTexture2D[i].GetPixel(j % 30, j / 30).a);
+                                    Color colTemp = Color.Lerp(mapTexture2D.GetPixel(x, y), patternTexture2D[i].GetPixel(j % dpiMultiplier, j / dpiMultiplier), patternTexture2D[i].GetPixel(j % dpiMultiplier, j / dpiMultiplier).a);
                                     colTemp.a = 1;
                                     tempColor[j] = colTemp;
                                 }
@@ -230,13 +230,13 @@ public partial class Ingame : MonoBehaviour
             Color[] tempColor = new Color[dpiMultiplier * dpiMultiplier];
             for (int j = 0; j < tempColor.Length; j++)
             {
-                if (patternTexture2D[i].GetPixel(j % 30, j / 30).a == 0)
+                if (patternTexture2D[i].GetPixel(j % dpiMultiplier, j / dpiMultiplier).a == 0)
                 {
                     tempColor[j] = new Color32(67, 55, 42, 255);
                 }
                 else
                 {
-                    Color colTemp = Color.Lerp(new Color32(67, 55, 42, 255), patternTexture2D[i].GetPixel(j % 30, j / 30), patternTexture2D[i].GetPixel(j % 30, j / 30).a);
+                    Color colTemp = Color.Lerp(new Color32(67, 55, 42, 255), patternTexture2D[i].GetPixel(j % dpiMultiplier, j / dpiMultiplier), patternTexture2D[i].GetPixel(j % dpiMultiplier, j / dpiMultiplier).a);
                     colTemp.a = 1;
                     tempColor[j] = colTemp;
                 }
@@ -364,23 +364,23 @@ public partial class Ingame : MonoBehaviour
                 tempHorizontalTag.transform.localScale = new Vector3(delY * 2 * 0.9f, delY * 2 * 0.9f, 1);
             }
 
-            int temp = 0;
+            int runLength = 0;
             for (int x = 0; x < mapTexture2D.width; x++)
             {
                 if (mapTexture2D.GetPixel(x, y).a == imageInfo.blankAlphaValue || mapTexture2D.GetPixel(x, y) == imageInfo.blankColorValue)
                 {
-                    if (temp > 0)
+                    if (runLength > 0)
                     {
-                        tempHorizontalTag.transform.GetChild(0).GetComponent<TextMesh>().text += temp.ToString() + " ";
+                        tempHorizontalTag.transform.GetChild(0).GetComponent<TextMesh>().text += runLength.ToString() + " ";
                     }
-                    temp = 0;
+                    runLength = 0;
                 }
                 else
                 {
-                    temp++;
+                    runLength++;
                 }
             }
-            if (temp == 0)
+            if (runLength == 0)
             {
                 if (tempHorizontalTag.transform.GetChild(0).GetComponent<TextMesh>().text.Length > 0)
                 {
@@ -400,7 +400,7 @@ public partial class Ingame : MonoBehaviour
             }
             else
             {
-                tempHorizontalTag.transform.GetChild(0).GetComponent<TextMesh>().text += temp.ToString();
+                tempHorizontalTag.transform.GetChild(0).GetComponent<TextMesh>().text += runLength.ToString();
             }
             horizontalNumbers.Add(tempHorizontalTag.transform.GetChild(0).GetComponent<TextMesh>());
         }
@@ -418,23 +418,23 @@ public partial class Ingame : MonoBehaviour
                 tempVerticalTag.transform.localScale = new Vector3(delX * 2 * 0.9f, delX * 2 * 0.9f, 1);
             }
 
-            int temp = 0;
+            int runLength = 0;
             for (int y = mapTexture2D.height - 1; y >= 0; y--)
             {
                 if (mapTexture2D.GetPixel(x, y).a == imageInfo.blankAlphaValue || mapTexture2D.GetPixel(x, y) == imageInfo.blankColorValue)
                 {
-                    if (temp > 0)
+                    if (runLength > 0)
                     {
-                        tempVerticalTag.transform.GetChild(0).GetComponent<TextMesh>().text += temp.ToString() + "\n";
+                        tempVerticalTag.transform.GetChild(0).GetComponent<TextMesh>().text += runLength.ToString() + "\n";
                     }
-                    temp = 0;
+                    runLength = 0;
                 }
                 else
                 {
-                    temp++;
+                    runLength++;
                 }
             }
-            if (temp == 0)
+            if (runLength == 0)
             {
                 if (tempVerticalTag.transform.GetChild(0).GetComponent<TextMesh>().text.Length > 0)
                 {
@@ -454,7 +454,7 @@ public partial class Ingame : MonoBehaviour
             }
             else
             {
-                tempVerticalTag.transform.GetChild(0).GetComponent<TextMesh>().text += temp;
+                tempVerticalTag.transform.GetChild(0).GetComponent<TextMesh>().text += runLength;
             }
             verticalNumbers.Add(tempVerticalTag.transform.GetChild(0).GetComponent<TextMesh>());
         }
