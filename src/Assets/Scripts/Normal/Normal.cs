@@ -189,7 +189,7 @@ public class Normal : UIManager
                             contentImage.transform.GetChild(0).gameObject.SetActive(false);
                             contentImage.transform.GetChild(1).gameObject.SetActive(false);
 
-                            if (!content.GetComponent<Content>().isOne)
+                            if (!content.isOne)
                             {
                                 int completeCount = 0;
                                 for (int l = 0; l < UserDatabase.Instance.userData.mapData[enumerator.Current.Key].completeDivision.Count; l++)
@@ -347,8 +347,7 @@ public class Normal : UIManager
     Vector3 WorldToUIPos(Vector3 worldPos)
     {
         Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
-        Vector3 ui = uiCamera.ScreenToWorldPoint(screenPos);
-        return ui;
+        return uiCamera.ScreenToWorldPoint(screenPos);
     }
 
     void PageButton()

@@ -48,7 +48,7 @@ public class Popup : MonoBehaviour
                 {
                     Texture2D imageBlock = new Texture2D(imageInfo.size, imageInfo.size);
                     imageBlock.filterMode = FilterMode.Point;
-                    imageBlock.SetPixels(imageInfo.sprite.texture.GetPixels((i % (int)imageInfo.gridByCellCount.x) * imageInfo.size, (int)imageInfo.height - (i / (int)imageInfo.gridByCellCount.x + 1) * imageInfo.size, imageInfo.size, imageInfo.size));
+                    imageBlock.SetPixels(imageInfo.sprite.texture.GetPixels((i % (int)imageInfo.gridByCellCount.x) * imageInfo.size, imageInfo.height - (i / (int)imageInfo.gridByCellCount.x + 1) * imageInfo.size, imageInfo.size, imageInfo.size));
                     grid.GetChild(i).GetComponent<Image>().sprite = Sprite.Create(imageBlock, new Rect(0, 0, imageInfo.size, imageInfo.size), new Vector2(0.5f, 0.5f));
 
                     if (UserDatabase.Instance.userData.mapData[key].isClear.Equals("0"))

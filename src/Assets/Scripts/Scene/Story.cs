@@ -119,31 +119,31 @@ public class Story : UIManager
             sizeText.text = "30 X 30";
         }
 
-        var imageInfoContainer = Singleton<ImageInfoManager>.Instance.bigImageInfoContainer.GetEnumerator();
+        var imageInfoEnumerator = Singleton<ImageInfoManager>.Instance.bigImageInfoContainer.GetEnumerator();
         var puzzleSprite = Resources.LoadAll<Sprite>("Story_Map_Select_tiles");
         var lockPuzzleSprite = Resources.LoadAll<Sprite>("story_none_tile");
         bool animateFlag = false;
 
         for (int contentPage = 0; contentPage < StageScrollView.Length; contentPage++) //story 버튼 페이지 수만큼 개수 설정
         {
-            bool isActivate = true;
+            bool isAllClear = true;
 
             for (int contentNumber = 0; contentNumber < StageScrollView[contentPage].GetChild(0).childCount; contentNumber++) //story 버튼 개수 설정
             {
                 StageScrollView[contentPage].GetChild(0).GetChild(contentNumber).GetChild(0).GetComponent<Image>().sprite = backDecoSprites[contentNumber % 3]; //stage 버튼 배경 스프라이트 설정
                 var stageBoard = StageScrollView[contentPage].GetChild(0).GetChild(contentNumber).GetChild(1);
 
-                imageInfoContainer.MoveNext();
+                imageInfoEnumerator.MoveNext();
                 if ((Singleton<GameManager>.Instance.category.Equals("King") && contentPage == 0) || (Singleton<GameManager>.Instance.category.Equals("Princess") && contentPage == 1) || 
                     (Singleton<GameManager>.Instance.category.Equals("Adventure") && contentPage == 2) || (Singleton<GameManager>.Instance.category.Equals("Explorer") && contentPage == 3))
                 {
-                    stageBoard.GetComponent<StageBoard>().key = imageInfoContainer.Current.Key; //stage key 설정
+                    stageBoard.GetComponent<StageBoard>().key = imageInfoEnumerator.Current.Key; //stage key 설정
 
-                    var imageInfo = Singleton<ImageInfoManager>.Instance.bigImageInfoContainer[imageInfoContainer.Current.Key];
+                    var imageInfo = Singleton<ImageInfoManager>.Instance.bigImageInfoContainer[imageInfoEnumerator.Current.Key];
 
-                    if (Singleton<UserDatabase>.Instance.userData.mapData[imageInfoContainer.Current.Key].isClear.Equals("1")) //Stage 완료 시
+                    if (Singleton<UserDatabase>.Instance.userData.mapData[imageInfoEnumerator.Current.Key].isClear.Equals("1")) //Stage 완료 시
                     {
-                        if (Singleton<GameManager>.Instance.clearKeys.Contains(imageInfoContainer.Current.Key)) //최초 연출 UI
+                        if (Singleton<GameManager>.Instance.clearKeys.Contains(imageInfoEnumerator.Current.Key)) //최초 연출 UI
                         {
                             Singleton<SoundManager>.Instance.PlaySFX("GetIllust");
                             stageBoard.GetChild(2).gameObject.SetActive(false);
@@ -154,11 +154,11 @@ public class Story : UIManager
                             {
                                 stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().raycastTarget = false;
                                 stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().DOFade(0.0f, 0.5f);
-                                var text = new Texture2D(imageInfo.size, imageInfo.size);
-                                text.filterMode = FilterMode.Point;
-                                text.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, text.width, text.height));
-                                text.Apply();
-                                stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f));
+                                var texture = new Texture2D(imageInfo.size, imageInfo.size);
+                                texture.filterMode = FilterMode.Point;
+                                texture.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, texture.width, texture.height));
+                                texture.Apply();
+                                stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                             }
 
                             GameObject eff = Instantiate(effect, stageBoard);
@@ -202,11 +202,11 @@ public class Story : UIManager
                             for (int puzzle = 0; puzzle < stageBoard.GetChild(1).childCount; puzzle++)
                             {
                                 stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().raycastTarget = false;
-                                var text = new Texture2D(imageInfo.size, imageInfo.size);
-                                text.filterMode = FilterMode.Point;
-                                text.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, text.width, text.height));
-                                text.Apply();
-                                stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f));
+                                var texture = new Texture2D(imageInfo.size, imageInfo.size);
+                                texture.filterMode = FilterMode.Point;
+                                texture.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, texture.width, texture.height));
+                                texture.Apply();
+                                stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                             }
                             stageBoard.GetChild(0).gameObject.SetActive(true);
                             stageBoard.GetChild(2).gameObject.SetActive(false);
@@ -215,7 +215,7 @@ public class Story : UIManager
                     }
                     else //Stage 미완료 시 기본 퍼즐 세팅
                     {
-                        isActivate = false;
+                        isAllClear = false;
                         float delay = 0;
                         for (int puzzle = 0; puzzle < stageBoard.GetChild(1).childCount; puzzle++)
                         {
@@ -223,13 +223,13 @@ public class Story : UIManager
                             {
                                 if (puzzle == 11 || puzzle == 12 || puzzle == 13)
                                 {
-                                    if (Singleton<GameManager>.Instance.clearKeys.Contains(string.Format("{0}_{1}", imageInfoContainer.Current.Key, puzzle))) //소유하지 않은 조각 완성 시
+                                    if (Singleton<GameManager>.Instance.clearKeys.Contains(string.Format("{0}_{1}", imageInfoEnumerator.Current.Key, puzzle))) //소유하지 않은 조각 완성 시
                                     {
-                                        var text = new Texture2D(imageInfo.size, imageInfo.size);
-                                        text.filterMode = FilterMode.Point;
-                                        text.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, text.width, text.height));
-                                        text.Apply();
-                                        Singleton<GameManager>.Instance.clearKeys.Remove(string.Format("{0}_{1}", imageInfoContainer.Current.Key, puzzle));
+                                        var texture = new Texture2D(imageInfo.size, imageInfo.size);
+                                        texture.filterMode = FilterMode.Point;
+                                        texture.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, texture.width, texture.height));
+                                        texture.Apply();
+                                        Singleton<GameManager>.Instance.clearKeys.Remove(string.Format("{0}_{1}", imageInfoEnumerator.Current.Key, puzzle));
 
                                         Image tileImage = stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>();
                                         tileImage.sprite = puzzleSprite[puzzle];
@@ -243,7 +243,7 @@ public class Story : UIManager
                                             tileImage.DOFade(0.0f, 0.5f);
                                         }).OnComplete(() =>
                                         {
-                                            tileImage.sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f));
+                                            tileImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                                             tileImage.DOFade(1.0f, 0.5f);
                                             eff.transform.DOScale(1.5f, 0.5f);
                                             eff.GetComponent<Image>().DOFade(0.0f, 0.5f).OnComplete(() =>
@@ -254,19 +254,19 @@ public class Story : UIManager
 
                                         delay += 0.2f;
                                     }
-                                    else if (Singleton<UserDatabase>.Instance.userData.mapData[imageInfoContainer.Current.Key].completeDivision[puzzle].Equals("1")) //이미 완료한 조각일 때
+                                    else if (Singleton<UserDatabase>.Instance.userData.mapData[imageInfoEnumerator.Current.Key].completeDivision[puzzle].Equals("1")) //이미 완료한 조각일 때
                                     {
-                                        var text = new Texture2D(imageInfo.size, imageInfo.size);
-                                        text.filterMode = FilterMode.Point;
-                                        text.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, text.width, text.height));
-                                        text.Apply();
-                                        stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f));
+                                        var texture = new Texture2D(imageInfo.size, imageInfo.size);
+                                        texture.filterMode = FilterMode.Point;
+                                        texture.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, texture.width, texture.height));
+                                        texture.Apply();
+                                        stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                                     }
                                     else
                                     {
                                         stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = puzzleSprite[puzzle];
 
-                                        if (PlayerPrefs.HasKey(string.Format("{0}_{1}", imageInfoContainer.Current.Key, puzzle))) //저장 시
+                                        if (PlayerPrefs.HasKey(string.Format("{0}_{1}", imageInfoEnumerator.Current.Key, puzzle))) //저장 시
                                         {
                                             stageBoard.GetChild(1).GetChild(puzzle).GetChild(0).gameObject.SetActive(true);
                                         }
@@ -279,13 +279,13 @@ public class Story : UIManager
                                     stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().raycastTarget = false;
                                 }
                             }
-                            else if(Singleton<GameManager>.Instance.clearKeys.Contains(string.Format("{0}_{1}", imageInfoContainer.Current.Key, puzzle))) //소유하지 않은 조각 완성 시
+                            else if(Singleton<GameManager>.Instance.clearKeys.Contains(string.Format("{0}_{1}", imageInfoEnumerator.Current.Key, puzzle))) //소유하지 않은 조각 완성 시
                             {
-                                var text = new Texture2D(imageInfo.size, imageInfo.size);
-                                text.filterMode = FilterMode.Point;
-                                text.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, text.width, text.height));
-                                text.Apply();
-                                Singleton<GameManager>.Instance.clearKeys.Remove(string.Format("{0}_{1}", imageInfoContainer.Current.Key, puzzle));
+                                var texture = new Texture2D(imageInfo.size, imageInfo.size);
+                                texture.filterMode = FilterMode.Point;
+                                texture.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, texture.width, texture.height));
+                                texture.Apply();
+                                Singleton<GameManager>.Instance.clearKeys.Remove(string.Format("{0}_{1}", imageInfoEnumerator.Current.Key, puzzle));
 
                                 Image tileImage = stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>();
                                 tileImage.sprite = puzzleSprite[puzzle];
@@ -299,7 +299,7 @@ public class Story : UIManager
                                     tileImage.DOFade(0.0f, 0.5f);
                                 }).OnComplete(() =>
                                 {
-                                    tileImage.sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f));
+                                    tileImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                                     tileImage.DOFade(1.0f, 0.5f);
                                     eff.transform.DOScale(1.5f, 0.5f);
                                     eff.GetComponent<Image>().DOFade(0.0f, 0.5f).OnComplete(() =>
@@ -310,19 +310,19 @@ public class Story : UIManager
 
                                 delay += 0.2f;
                             }
-                            else if (Singleton<UserDatabase>.Instance.userData.mapData[imageInfoContainer.Current.Key].completeDivision[puzzle].Equals("1")) //이미 완료한 조각일 때
+                            else if (Singleton<UserDatabase>.Instance.userData.mapData[imageInfoEnumerator.Current.Key].completeDivision[puzzle].Equals("1")) //이미 완료한 조각일 때
                             {
-                                var text = new Texture2D(imageInfo.size, imageInfo.size);
-                                text.filterMode = FilterMode.Point;
-                                text.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, text.width, text.height));
-                                text.Apply();
-                                stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f));
+                                var texture = new Texture2D(imageInfo.size, imageInfo.size);
+                                texture.filterMode = FilterMode.Point;
+                                texture.SetPixels(imageInfo.sprite.texture.GetPixels(puzzle % 5 * imageInfo.size, (4 - (puzzle / 5)) * imageInfo.size, texture.width, texture.height));
+                                texture.Apply();
+                                stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                             }
                             else
                             {
                                 stageBoard.GetChild(1).GetChild(puzzle).GetComponent<Image>().sprite = puzzleSprite[puzzle];
 
-                                if (PlayerPrefs.HasKey(string.Format("{0}_{1}", imageInfoContainer.Current.Key, puzzle))) //저장 시
+                                if (PlayerPrefs.HasKey(string.Format("{0}_{1}", imageInfoEnumerator.Current.Key, puzzle))) //저장 시
                                 {
                                     stageBoard.GetChild(1).GetChild(puzzle).GetChild(0).gameObject.SetActive(true);
                                 }
@@ -332,7 +332,7 @@ public class Story : UIManager
                 }
             }
 
-            if (isActivate) //스테이지 개수만큼 돌고, 모든 스테이지가 완료 상태일 경우
+            if (isAllClear) //스테이지 개수만큼 돌고, 모든 스테이지가 완료 상태일 경우
             {
                 if (Singleton<GameManager>.Instance.category.Equals("King") && contentPage == 0)
                 {
@@ -420,8 +420,7 @@ public class Story : UIManager
     Vector3 WorldToUIPos(Vector3 worldPos)
     {
         var screenPos = Camera.main.WorldToScreenPoint(worldPos);
-        var ret = uiCamera.ScreenToWorldPoint(screenPos);
-        return ret;
+        return uiCamera.ScreenToWorldPoint(screenPos);
     }
 
     void RestartShake(Transform tree)
