@@ -77,13 +77,13 @@ public class CollectionBook : UIManager
 
     private void SetContents()
     {
-        var orderedDic = Singleton<ImageInfoManager>.Instance.bigImageInfoContainer.GetEnumerator();
+        var enumerator = Singleton<ImageInfoManager>.Instance.bigImageInfoContainer.GetEnumerator();
 
         #region King
         for( int i = kingLines.childCount - 1; i >= 0; i-- )
         {
-            orderedDic.MoveNext();
-            if( Singleton<UserDatabase>.Instance.userData.mapData[orderedDic.Current.Key].isClear.Equals("1") )
+            enumerator.MoveNext();
+            if( Singleton<UserDatabase>.Instance.userData.mapData[enumerator.Current.Key].isClear.Equals("1") )
             {
                 kingLines.GetChild(i).GetChild(0).gameObject.SetActive( false );
                 kingLines.GetChild(i).GetChild(1).gameObject.SetActive( true );
@@ -94,15 +94,15 @@ public class CollectionBook : UIManager
             Transform button = kingLines.GetChild(i).GetChild(2);
             kingLines.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener( () => ContentButton( button ) );
 
-            popup.GetComponent<CollectionBookPopup>().kingKeys.Add( orderedDic.Current.Key );
+            popup.GetComponent<CollectionBookPopup>().kingKeys.Add( enumerator.Current.Key );
         }
         #endregion
 
         #region Princess
         for( int i = princessLines.childCount - 1; i >= 0; i-- )
         {
-            orderedDic.MoveNext();
-            if( Singleton<UserDatabase>.Instance.userData.mapData[orderedDic.Current.Key].isClear.Equals("1") )
+            enumerator.MoveNext();
+            if( Singleton<UserDatabase>.Instance.userData.mapData[enumerator.Current.Key].isClear.Equals("1") )
             {
                 princessLines.GetChild(i).GetChild(0).gameObject.SetActive( false );
                 princessLines.GetChild(i).GetChild(1).gameObject.SetActive( true );
@@ -113,15 +113,15 @@ public class CollectionBook : UIManager
             Transform button = princessLines.GetChild(i).GetChild(2);
             princessLines.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener( () => ContentButton( button ) );
 
-            popup.GetComponent<CollectionBookPopup>().princessKeys.Add( orderedDic.Current.Key );
+            popup.GetComponent<CollectionBookPopup>().princessKeys.Add( enumerator.Current.Key );
         }
         #endregion
 
         #region Adventure
         for( int i = adventureLines.childCount - 1; i >= 0; i-- )
         {
-            orderedDic.MoveNext();
-            if( Singleton<UserDatabase>.Instance.userData.mapData[orderedDic.Current.Key].isClear.Equals("1") )
+            enumerator.MoveNext();
+            if( Singleton<UserDatabase>.Instance.userData.mapData[enumerator.Current.Key].isClear.Equals("1") )
             {
                 adventureLines.GetChild(i).GetChild(0).gameObject.SetActive( false );
                 adventureLines.GetChild(i).GetChild(1).gameObject.SetActive( true );
@@ -132,15 +132,15 @@ public class CollectionBook : UIManager
             Transform button = adventureLines.GetChild(i).GetChild(2);
             adventureLines.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener( () => ContentButton( button ) );
 
-            popup.GetComponent<CollectionBookPopup>().adventureKeys.Add( orderedDic.Current.Key );
+            popup.GetComponent<CollectionBookPopup>().adventureKeys.Add( enumerator.Current.Key );
         }
         #endregion
 
         #region Explorer
         for( int i = explorerLines.childCount - 1; i >= 0; i-- )
         {
-            orderedDic.MoveNext();
-            if( Singleton<UserDatabase>.Instance.userData.mapData[orderedDic.Current.Key].isClear.Equals("1") )
+            enumerator.MoveNext();
+            if( Singleton<UserDatabase>.Instance.userData.mapData[enumerator.Current.Key].isClear.Equals("1") )
             {
                 explorerLines.GetChild(i).GetChild(0).gameObject.SetActive( false );
                 explorerLines.GetChild(i).GetChild(1).gameObject.SetActive( true );
@@ -151,7 +151,7 @@ public class CollectionBook : UIManager
             Transform button = explorerLines.GetChild(i).GetChild(2);
             explorerLines.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener( () => ContentButton( button ) );
 
-            popup.GetComponent<CollectionBookPopup>().explorerKeys.Add( orderedDic.Current.Key );
+            popup.GetComponent<CollectionBookPopup>().explorerKeys.Add( enumerator.Current.Key );
         }
         #endregion
     }
@@ -172,8 +172,7 @@ public class CollectionBook : UIManager
     private Vector3 WorldToUIPos( Vector3 worldPos )
     {
         var screenPos = Camera.main.WorldToScreenPoint( worldPos );
-        var worldPos2 = uiCamera.ScreenToWorldPoint( screenPos );
-        return worldPos2;
+        return uiCamera.ScreenToWorldPoint( screenPos );
     }
     #endregion
 }

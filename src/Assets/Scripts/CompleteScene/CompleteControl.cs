@@ -31,11 +31,11 @@ public class Complete : MonoBehaviour
         SetResult();
     }
 
-    private void RestartFade(Image spriteRenderer)
+    private void RestartFade(Image image)
     {
-        spriteRenderer.DOFade(Random.Range(0.1f, 0.5f), 0.5f).SetLoops(2, LoopType.Yoyo).SetDelay(Random.Range(0f, 2f)).OnComplete(delegate ()
+        image.DOFade(Random.Range(0.1f, 0.5f), 0.5f).SetLoops(2, LoopType.Yoyo).SetDelay(Random.Range(0f, 2f)).OnComplete(delegate ()
         {
-            RestartFade(spriteRenderer);
+            RestartFade(image);
         });
     }
 

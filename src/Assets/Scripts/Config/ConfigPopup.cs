@@ -223,7 +223,7 @@ public class ConfigPopup : MonoBehaviour
     {
         if (value == true)
         {
-            PlayerPrefs.SetInt("Language", 10);
+            PlayerPrefs.SetInt("Language", (int)SystemLanguage.English);
             Singleton<ImageInfoManager>.Instance.SetLanguage();
         }
     }
@@ -234,7 +234,7 @@ public class ConfigPopup : MonoBehaviour
         {
             Singleton<SoundManager>.Instance.PlaySFX("Button");
 
-            PlayerPrefs.SetInt("Language", 22);
+            PlayerPrefs.SetInt("Language", (int)SystemLanguage.Japanese);
             Singleton<ImageInfoManager>.Instance.SetLanguage();
         }
     }
@@ -245,7 +245,7 @@ public class ConfigPopup : MonoBehaviour
         {
             Singleton<SoundManager>.Instance.PlaySFX("Button");
 
-            PlayerPrefs.SetInt("Language", 34);
+            PlayerPrefs.SetInt("Language", (int)SystemLanguage.Spanish);
             Singleton<ImageInfoManager>.Instance.SetLanguage();
         }
     }
@@ -256,7 +256,7 @@ public class ConfigPopup : MonoBehaviour
         {
             Singleton<SoundManager>.Instance.PlaySFX("Button");
 
-            PlayerPrefs.SetInt("Language", 15);
+            PlayerPrefs.SetInt("Language", (int)SystemLanguage.German);
             Singleton<ImageInfoManager>.Instance.SetLanguage();
         }
     }
@@ -267,7 +267,7 @@ public class ConfigPopup : MonoBehaviour
         {
             Singleton<SoundManager>.Instance.PlaySFX("Button");
 
-            PlayerPrefs.SetInt("Language", 30);
+            PlayerPrefs.SetInt("Language", (int)SystemLanguage.Russian);
             Singleton<ImageInfoManager>.Instance.SetLanguage();
         }
     }
@@ -278,7 +278,7 @@ public class ConfigPopup : MonoBehaviour
         {
             Singleton<SoundManager>.Instance.PlaySFX("Button");
 
-            PlayerPrefs.SetInt("Language", 14);
+            PlayerPrefs.SetInt("Language", (int)SystemLanguage.French);
             Singleton<ImageInfoManager>.Instance.SetLanguage();
         }
     }
@@ -289,7 +289,7 @@ public class ConfigPopup : MonoBehaviour
         {
             Singleton<SoundManager>.Instance.PlaySFX("Button");
 
-            PlayerPrefs.SetInt("Language", 23);
+            PlayerPrefs.SetInt("Language", (int)SystemLanguage.Korean);
             Singleton<ImageInfoManager>.Instance.SetLanguage();
         }
     }

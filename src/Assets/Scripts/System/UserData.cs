@@ -18,8 +18,7 @@ public class UserData {
                     completeDivision.Add("0");
                 }
             }
-            MapData info = new MapData("0", completeDivision);
-            mapData.Add(obj.Key, info);
+            mapData.Add(obj.Key, new MapData("0", completeDivision));
         }
 
         foreach (var obj in ImageInfoManager.Instance.bigImageInfoContainer) {
@@ -38,8 +37,7 @@ public class UserData {
                 }
                 
             }
-            MapData info = new MapData("0", completeDivision);
-            mapData.Add(obj.Key, info);
+            mapData.Add(obj.Key, new MapData("0", completeDivision));
         }
     }
 }
