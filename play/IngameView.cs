@@ -100,7 +100,7 @@ namespace Play
             if (!numbers.gameObject.activeSelf) return "(under mask)";
             var point = Camera.main.WorldToScreenPoint(tag.position);
             if (point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height) return "(off screen)";
-            // A bold number is wrapped in colour tags, sometimes more than once.
+            // A bold number is wrapped in colour tags.
             return string.Join(" ", numbers.GetComponent<TextMesh>().text.Split(' ', '\n')
                 .Select(n => n.Contains("<Color=") ? "*" + Regex.Replace(n, "</?Color[^>]*>", "") + "*" : n));
         }

@@ -92,7 +92,11 @@ namespace Tests
         public void Job07_PickingAPieceOfACutPictureOpensItOnTheBoard()
         {
             var game = Session.Start(Session.Seen);
-            Session.Open(game, "1003");
+            game.Do("press Main.NormalButton 10");
+            Assert.Contains("== Ingame", Session.TapTwice(game, "Content.ContentButton 1001"));
+            game.Do("toggle Ingame.ConfigToggle on");
+            game.Do("press Ingame.BackButton");
+            Assert.Contains("PopupPieces: 0 / 2", game.Do("press Content.ContentButton 1003"));
             Assert.Contains("== Ingame", game.Do("press NormalTileButtonEffect.TileButton 1"));
             Assert.Equal("1003", GameManager.Instance.imageKey);
             Assert.Equal(1, GameManager.Instance.gridIndex);
@@ -116,7 +120,7 @@ namespace Tests
         {
             var game = Session.Start(Session.Seen);
             game.Do("press Main.StoryButton King");
-            Assert.Contains("== Ingame", game.Do("press TileButtonEffect.TileButton 10001 12"));
+            Assert.Contains("== Ingame", Session.TapTwice(game, "TileButtonEffect.TileButton 10001 12"));
             Assert.Equal("10001", GameManager.Instance.imageKey);
             Assert.Equal(12, GameManager.Instance.gridIndex);
             Assert.Equal(0, PlayerPrefs.GetInt("KingcurPage"));
@@ -160,6 +164,9 @@ namespace Tests
             Assert.Contains("guide numbers: 5 10", zoomed);
             game.Do("touch");
             Assert.Contains("magnifier over", game.Do("toggle Ingame.MagnifyToggle on"));
+            game.Do("touch " + game.Do("cell 7 7"));
+            game.Do("touch 626 100");
+            Assert.Contains("magnifier over col 7 row 14", game.Do("touch"));
         }
 
         [Fact]

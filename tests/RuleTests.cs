@@ -1,6 +1,8 @@
 // The rules the jobs rest on, related cases grouped, each played through the host.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +18,12 @@ namespace Tests
             Assert.Contains("  xxxxxxxxxx  *0*\n  x.........  2\n  x.........  3\n  x.........  4\n  x.........  5\n  x.........  2 4\n  x.........  2 5\n", view);
             Assert.Contains("col 0: *0*", view);
             Assert.Contains("col 2: 6", view);
+            Session.Tap(game, 5, 5);
+            Session.Tap(game, 5, 5);
+            var ingame = Object.FindObjectOfType<Ingame>();
+            foreach (string lines in new[] { "horizontalNumbers", "verticalNumbers" })
+                foreach (var hint in (List<TextMesh>)typeof(Ingame).GetField(lines, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ingame))
+                    Assert.DoesNotContain("><Color", hint.text);
         }
 
         [Fact]
@@ -96,7 +104,7 @@ namespace Tests
             Session.Tap(game, 9, 1);
             Assert.False(PlayerPrefs.HasKey("1002"));
             game.Do("wait 2");
-            Assert.Contains("== Normal", game.Do("press Fail.ListButton"));
+            Assert.Contains("== Normal", Session.TapTwice(game, "Fail.ListButton"));
         }
     }
 

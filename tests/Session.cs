@@ -49,6 +49,13 @@ namespace Tests
             return game.Do("press Content.ContentButton " + key);
         }
 
+        // Taps a button a second time before the scene that the first tap loads comes in.
+        public static string TapTwice(Game game, string label)
+        {
+            Kit.Find<UnityEngine.UI.Button>(label).onClick.Invoke();
+            return game.Do("press " + label);
+        }
+
         public static string Tap(Game game, int col, int row)
         {
             string point = game.Do($"cell {col} {row}");

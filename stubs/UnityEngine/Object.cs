@@ -44,6 +44,7 @@ namespace UnityEngine
         {
             if (obj is GameObject go) go.DestroyTree();
             else if (obj is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
+            else if (obj) obj.destroyed = true;
         }
 
         public static void DontDestroyOnLoad(Object obj)

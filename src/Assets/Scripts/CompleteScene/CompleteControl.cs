@@ -194,12 +194,12 @@ public class Complete : MonoBehaviour
                 PlayerPrefs.SetInt("HowTo", 1);
                 if (Singleton<GameManager>.Instance.category.Equals("10") || Singleton<GameManager>.Instance.category.Equals("15") || Singleton<GameManager>.Instance.category.Equals("20"))
                 {
-                    Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+                    if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
                     Singleton<GameManager>.Instance.prevScene = null;
                 }
                 else
                 {
-                    Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+                    if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
                     Singleton<GameManager>.Instance.prevScene = null;
                 }
             }
@@ -223,7 +223,7 @@ public class Complete : MonoBehaviour
             }
 
             //Unloading 다 하고 되면 allowSceneActivation이 true로 바뀜 
-            Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+            if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
             Singleton<GameManager>.Instance.prevScene = null;
         }
     }
@@ -238,12 +238,12 @@ public class Complete : MonoBehaviour
                 PlayerPrefs.SetInt("HowTo", 1);
                 if (Singleton<GameManager>.Instance.category.Equals("10") || Singleton<GameManager>.Instance.category.Equals("15") || Singleton<GameManager>.Instance.category.Equals("20"))
                 {
-                    Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+                    if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
                     Singleton<GameManager>.Instance.prevScene = null;
                 }
                 else
                 {
-                    Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+                    if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
                     Singleton<GameManager>.Instance.prevScene = null;
                 }
             }
@@ -311,7 +311,7 @@ public class Complete : MonoBehaviour
                 }
 
                 //Unloading 다 하고 되면 allowSceneActivation이 true로 바뀜 
-                Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+                if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
                 Singleton<GameManager>.Instance.prevScene = null;
             }
             else
@@ -335,7 +335,7 @@ public class Complete : MonoBehaviour
                 }
 
                 //Unloading 다 하고 되면 allowSceneActivation이 true로 바뀜 
-                Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+                if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
                 Singleton<GameManager>.Instance.prevScene = null;
             }
         }

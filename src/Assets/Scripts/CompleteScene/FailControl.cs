@@ -31,7 +31,7 @@ public class Fail : MonoBehaviour
     {
         Singleton<SoundManager>.Instance.PlaySFX("Button");
 
-        Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+        if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
         Singleton<GameManager>.Instance.prevScene = null;
     }
 

@@ -58,7 +58,7 @@ public partial class Ingame : MonoBehaviour
             {
                 controlPad.DOAnchorPosY(120f * Screen.height / Screen.width + Singleton<AdmobManager>.Instance.GetBannerHeight(), 1.0f);
                 checkAndXToggles.DOAnchorPosY(120f * Screen.height / Screen.width + Singleton<AdmobManager>.Instance.GetBannerHeight(), 1.0f);
-                scrollPad.DOAnchorPosY(100f * Screen.height / Screen.width + Singleton<AdmobManager>.Instance.GetBannerHeight() + 50, 1.0f);
+                scrollPad.DOAnchorPosY(120f * Screen.height / Screen.width + Singleton<AdmobManager>.Instance.GetBannerHeight() + 50, 1.0f);
             }
             else
             {

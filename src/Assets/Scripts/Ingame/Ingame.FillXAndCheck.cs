@@ -301,6 +301,8 @@ public partial class Ingame : MonoBehaviour
                     verticalNumbers[x].text = string.Empty;
                     for (int i = 0; i < checkNumbers.Length; i++)
                     {
+                        checkNumbers[i] = checkNumbers[i].Replace("<Color=#56463CFF>", string.Empty);
+                        checkNumbers[i] = checkNumbers[i].Replace("</Color>", string.Empty);
                         verticalNumbers[x].text += $"<Color=#56463CFF>{checkNumbers[i]}</Color>\n";
                     }
                     verticalNumbers[x].text = verticalNumbers[x].text.Remove(verticalNumbers[x].text.Length - 1);
@@ -433,6 +435,8 @@ public partial class Ingame : MonoBehaviour
                     horizontalNumbers[y].text = string.Empty;
                     for (int i = 0; i < checkNumbers.Length; i++)
                     {
+                        checkNumbers[i] = checkNumbers[i].Replace("<Color=#56463CFF>", string.Empty);
+                        checkNumbers[i] = checkNumbers[i].Replace("</Color>", string.Empty);
                         horizontalNumbers[y].text += $"<Color=#56463CFF>{checkNumbers[i]}</Color> ";
                     }
                     horizontalNumbers[y].text = horizontalNumbers[y].text.Remove(horizontalNumbers[y].text.Length - 1);

@@ -130,7 +130,7 @@ public partial class Ingame : MonoBehaviour
     public void BackButton()
     {
         Singleton<SoundManager>.Instance.PlaySFX("Button");
-        Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
+        if (Singleton<GameManager>.Instance.prevScene != null) Singleton<GameManager>.Instance.prevScene.allowSceneActivation = true;
         Singleton<GameManager>.Instance.prevScene = null;
     }
 

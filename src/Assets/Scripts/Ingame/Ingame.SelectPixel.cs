@@ -466,6 +466,8 @@ public partial class Ingame : MonoBehaviour
 
                                             }
 
+                                            point = new Vector2(Mathf.Clamp(point.x, 0, imageInfo.size - 1), Mathf.Clamp(point.y, 0, imageInfo.size - 1));
+
                                             // Magnify glass animation
                                             if (mouseDirection == MouseDirection.Left || mouseDirection == MouseDirection.Right)
                                             {
@@ -817,6 +819,8 @@ public partial class Ingame : MonoBehaviour
 
                                             }
 
+                                            point = new Vector2(Mathf.Clamp(point.x, 0, imageInfo.size - 1), Mathf.Clamp(point.y, 0, imageInfo.size - 1));
+
                                             // Magnify glass animation
                                             if (mouseDirection == MouseDirection.Left || mouseDirection == MouseDirection.Right)
                                             {
@@ -856,11 +860,13 @@ public partial class Ingame : MonoBehaviour
                                         isMagnifyGlassTouch = false;
 
                                         // Camera to area and magnify glass to double touch area
+                                        initialMousePosOnBoard = GetMousePosOnBoard(magnifyCamera.transform.position);
+
                                         magnifyCamera.GetComponent<FollowingTarget2D>().destination =
-                                                new Vector3(boardSpriteRenderer.bounds.min.x + delX * point.x + delX * 0.5f, boardSpriteRenderer.bounds.min.y + delY * point.y + delY * 0.5f, magnifyCamera.transform.localPosition.z);
+                                                new Vector3(boardSpriteRenderer.bounds.min.x + delX * initialMousePosOnBoard.x + delX * 0.5f, boardSpriteRenderer.bounds.min.y + delY * initialMousePosOnBoard.y + delY * 0.5f, magnifyCamera.transform.localPosition.z);
 
                                         magnifyCamera.transform.localPosition =
-                                                new Vector3(boardSpriteRenderer.bounds.min.x + delX * point.x + delX * 0.5f, boardSpriteRenderer.bounds.min.y + delY * point.y + delY * 0.5f, magnifyCamera.transform.localPosition.z);
+                                                new Vector3(boardSpriteRenderer.bounds.min.x + delX * initialMousePosOnBoard.x + delX * 0.5f, boardSpriteRenderer.bounds.min.y + delY * initialMousePosOnBoard.y + delY * 0.5f, magnifyCamera.transform.localPosition.z);
 
                                     }
                                     else if (isMagnifyHandleTouch)

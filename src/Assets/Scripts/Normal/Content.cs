@@ -45,7 +45,7 @@ public class Content : MonoBehaviour
             GameManager.Instance.imageKey = key;
             GameManager.Instance.gridIndex = 0;
 
-            GameManager.Instance.prevScene.allowSceneActivation = true;
+            if (GameManager.Instance.prevScene != null) GameManager.Instance.prevScene.allowSceneActivation = true;
             GameManager.Instance.prevScene = null;
         }
         else

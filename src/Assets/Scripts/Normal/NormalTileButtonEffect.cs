@@ -12,7 +12,7 @@ public class NormalTileButtonEffect : TileButtonEffect
         GameManager.Instance.imageKey = transform.parent.parent.parent.GetComponent<Popup>().key;
         GameManager.Instance.gridIndex = transform.GetSiblingIndex();
 
-        GameManager.Instance.prevScene.allowSceneActivation = true;
+        if (GameManager.Instance.prevScene != null) GameManager.Instance.prevScene.allowSceneActivation = true;
         GameManager.Instance.prevScene = null;
     }
 }

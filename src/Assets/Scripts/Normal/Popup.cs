@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -13,6 +14,7 @@ public class Popup : MonoBehaviour
     private Text completeDivisionText;
     public Sprite[] tileSprites;
     public Sprite[] tileSkinSprites;
+    private List<Object> tileImages = new List<Object>();
 
     void OnEnable()
     {
@@ -23,6 +25,12 @@ public class Popup : MonoBehaviour
 
     void SetTiles()
     {
+        foreach (Object tileImage in tileImages)
+        {
+            Destroy(tileImage);
+        }
+        tileImages.Clear();
+
         ImageInfo imageInfo = ImageInfoManager.Instance.normalImageInfoContainer[key];
         grid.GetComponent<GridLayoutGroup>().constraintCount = (int)imageInfo.gridByCellCount.x;
         int completeCount = 0;
@@ -50,6 +58,8 @@ public class Popup : MonoBehaviour
                     imageBlock.filterMode = FilterMode.Point;
                     imageBlock.SetPixels(imageInfo.sprite.texture.GetPixels((i % (int)imageInfo.gridByCellCount.x) * imageInfo.size, imageInfo.height - (i / (int)imageInfo.gridByCellCount.x + 1) * imageInfo.size, imageInfo.size, imageInfo.size));
                     grid.GetChild(i).GetComponent<Image>().sprite = Sprite.Create(imageBlock, new Rect(0, 0, imageInfo.size, imageInfo.size), new Vector2(0.5f, 0.5f));
+                    tileImages.Add(imageBlock);
+                    tileImages.Add(grid.GetChild(i).GetComponent<Image>().sprite);
 
                     if (UserDatabase.Instance.userData.mapData[key].isClear.Equals("0"))
                     {

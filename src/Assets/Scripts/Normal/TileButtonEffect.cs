@@ -60,7 +60,7 @@ public class TileButtonEffect : MonoBehaviour, IPointerDownHandler, IPointerUpHa
         GameManager.Instance.imageKey = transform.parent.parent.GetComponent<StageBoard>().key;
         GameManager.Instance.gridIndex = transform.GetSiblingIndex();
 
-        GameManager.Instance.prevScene.allowSceneActivation = true;
+        if (GameManager.Instance.prevScene != null) GameManager.Instance.prevScene.allowSceneActivation = true;
         GameManager.Instance.prevScene = null;
     }
 }

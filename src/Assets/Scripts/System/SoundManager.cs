@@ -8,6 +8,9 @@ public class SoundManager : Singleton<SoundManager> {
 	private Dictionary<string, AudioClip> sfxContainer = new Dictionary<string, AudioClip>();
 	private Dictionary<string, AudioClip> bgmContainer = new Dictionary<string, AudioClip>();
 
+	private float sfxVolume = 1;
+	private float bgmVolume = 1;
+
 	protected override void Awake() {
 		base.Awake();
 
@@ -83,6 +86,7 @@ public class SoundManager : Singleton<SoundManager> {
 				audio = gameObject.AddComponent<AudioSource>();
 				sfxPlayerContainer.Add(key, audio);
 
+				audio.volume = sfxVolume;
 				audio.mute = !GetSFXOnOff();
 				audio.clip = sfxContainer[key];
 				audio.Play();
@@ -123,6 +127,7 @@ public class SoundManager : Singleton<SoundManager> {
 	}
 
 	public void SetAllSFXVolume(float volume) {
+		sfxVolume = volume;
 		foreach (var obj in sfxPlayerContainer.Values) {
 			obj.volume = volume;
 		}
@@ -161,7 +166,7 @@ public class SoundManager : Singleton<SoundManager> {
 
 				audio.loop = true;
 
-				audio.volume = 1;
+				audio.volume = bgmVolume;
 				audio.mute = !PlayerPrefs.GetInt("BGM").Equals(1) ? true : false;
 				audio.clip = bgmContainer[key];
 				audio.Play();
@@ -202,6 +207,7 @@ public class SoundManager : Singleton<SoundManager> {
 	}
 
 	public void SetAllBGMVolume(float volume) {
+		bgmVolume = volume;
 		foreach (var obj in bgmPlayerContainer.Values) {
 			obj.volume = volume;
 		}
